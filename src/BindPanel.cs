@@ -4,7 +4,6 @@ using UnityEngine;
 using DG.Tweening;
 using FairyGUI;
 using GSDKUnityLib;
-using GSDKUnityLib.CommonDefine.DataStruct;
 using GSDKUnityLib.Account;
 using GSDKUnityLib.Account.Login;
 using GSDKUnityLib.Account.WXLogin;

@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using FairyGUI;
-using FairyPlus;
 using Spine.Unity;
-using UIExtends;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

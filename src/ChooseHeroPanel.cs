@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using FairyGUI;
 using DG.Tweening;
-using cfg;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using Com.Four.TvSdk;
 using DG.Tweening;
 using FairyGUI;
 using System;
@@ -175,7 +174,7 @@ public class ChooseLevelPanel : GPanelBase
         base.Close();
     }
 
-    public void RefreshWithLevelID(int levelid,bool openChapter)
+    public void RefreshWithLevelID(int levelid,bool openChapter = false)
     {
         Show(true);
         int mapid = 0;

@@ -290,7 +290,7 @@ public class ControlUITVG : MonoBehaviour
     }
 
     //刷新按钮集，范围是无规律的按钮。
-    public void refreshButtonsTable(List<TVBtnG> btns, int btnSize ,int XC, int YC, int IX, int IY)
+    public void refreshButtonsTable(List<TVBtnG> btns, int btnSize ,int XC = 1, int YC = 1, int IX = 0, int IY = 0)
     {
         StopReceivingTouch = true;
 

@@ -34,7 +34,7 @@ public class GPanelBase
             }
         }
     }
-    public void SetControllerState(string cName,int index)
+    public void SetControllerState(string cName,int index, string sameName = null)// ShowRewardPanelManager repeats cName as a third argument
     {
         // These helpers throw when the panel has no controller with that name.
         gcom.GetController(cName).selectedIndex=index;

@@ -266,7 +266,7 @@ public class GameManager : MonoBehaviour
 
                 // Only one roll message is taken per frame, and only when the panel is idle, so
                 // queued messages play one after another.
-                if(NetManager.RollMessageQue.Count>0 && RollMessagePanel.GetInstance().status == RollMessagePanel.RollMessageStatus.Idle)
+                if(NetManager.RollMessageQue.Count>0 && RollMessagePanel.GetInstance().status == RollMessageStatus.READY)
                 {
                     RollMessagePanel.GetInstance().RollMessage(NetManager.RollMessageQue.Dequeue());
                 }
@@ -290,7 +290,8 @@ public class GameManager : MonoBehaviour
     {
         if( !GSDK.Instance.IsInternalNetworkPlatform() && GSDK.Instance.GSDKChannelName != "cyberTV")
         {
-             
+            // The MainMenu ticker plays these (AnnounceList): the announcements testHttp fetches.
+            testHttp.GetInstance().GetNotice(result => { for (int i = 0; i < result["data"].Count; i++) { announceList.Add((string)result["data"][i]["content"]); announceListPay.Add((string)result["data"][i]["content"]); } });
         }
 
     }
@@ -698,7 +699,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    public bool CheckSend( bool isonbattle )
+    public bool CheckSend( bool isonbattle = false )
     {
 		
         if( isonbattle )
@@ -920,7 +921,7 @@ public class GameManager : MonoBehaviour
     /// and any other value is diamonds. When act is true, a shortfall opens the shop notice with
     /// the missing amount.
     /// </summary>
-    public bool IsMoneyEnough( int pricetype, int price, bool act )
+    public bool IsMoneyEnough( int pricetype, int price, bool act = true )
     {
         if( pricetype == 1 )
         {

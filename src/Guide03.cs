@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using FairyGUI;
-using GDefine;
-using GSDK;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Com.Four.TvSdk;
 using FairyGUI;
 using System;
 using System.Collections.Generic;

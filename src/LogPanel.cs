@@ -2,8 +2,6 @@ using System.Collections;
 using FairyGUI;
 using UnityEngine;
 using UnityEngine.UI;
-using RenveToGSDK;
-using CyvaTec.Games.Rules;
 using CyvaTec.Games.Entity;
 using System.Collections.Generic;
 

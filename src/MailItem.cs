@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GSDK;
 using LitJson;
 using CyvaTec.Games.Entity;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using FairyGUI;
 using DG.Tweening;
-using DarkTonic.MasterAudio;
 using Spine.Unity;
 using Spine;
 

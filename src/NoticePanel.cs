@@ -47,7 +47,7 @@ public class NoticePanel : GPanelBase
         contentobj = Frame.GetChild("content");
     }
 
-    public void Refresh(string content, bool showno, System.Action yesact, bool defaultno = false, bool isMoney = false)
+    public void Refresh(string content, bool showno = false, System.Action yesact = null, bool defaultno = false, bool isMoney = false)
     {
         NoAction = null;
         Show(true);

@@ -4,9 +4,7 @@ using System.Linq;
 using FairyGUI;
 using UnityEngine.Events;
 using DG.Tweening;
-using CyvaTec.Games.Services;
 using LitJson;
-using cfg;
 
 /// <summary>
 /// Shows a cloud save's account, rank, map progress and team, and can restore it over the current

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FairyGUI;
-using CyvaTec.Games.Services;
 using LitJson;
 
 /// <summary>

@@ -1,10 +1,8 @@
 using System;
 using DG.Tweening;
 using FairyGUI;
-using FairyPlus;
 using Spine;
 using Spine.Unity;
-using UIExtends;
 using UnityEngine;
 using AnimationState = Spine.AnimationState;
 using Object = UnityEngine.Object;

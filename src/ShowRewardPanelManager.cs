@@ -554,7 +554,7 @@ public class ShowAllRewardManager : GPanelBase
             return;
         }
         OneItemPanel.GetInstance().ClearRewardQue();
-        OneItemPanel.GetInstance().AddItem(item.rewarddata, true);
+        OneItemPanel.GetInstance().AddItem(item.rewarddata);
         OneItemPanel.GetInstance().CheckShowFirst(() => {
             if (!this.CheckShowOver())
             {
@@ -564,7 +564,7 @@ public class ShowAllRewardManager : GPanelBase
             }
             OneItemPanel.GetInstance().Close();
             this.CheckOverBack();
-        }, false);
+        });
     }
 
     /// <summary>

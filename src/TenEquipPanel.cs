@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Framework;
 using FairyGUI;
 using DG.Tweening;
 using Spine.Unity;

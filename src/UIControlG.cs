@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine.Serialization;
 #pragma warning disable CS0108 // 成员隐藏继承的成员；缺少关键字 new
 using UnityEngine;
 using FairyGUI;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using FairyGUI;
-using FairyGUI.Utils;
 
 public class UnlockSpeedPanel : GPanelBase
 {

@@ -1,11 +1,8 @@
 using FairyGUI;
 using UnityEngine;
 using UnityEngine.UI;
-using RenveToGSDK;
-using CyvaTec.Games.Rules;
 using CyvaTec.Games.Entity;
 using System.Collections.Generic;
-using RenveToUnity.sdklibs;
 using LitJson;
 
 namespace test

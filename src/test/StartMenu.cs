@@ -1,8 +1,6 @@
 using FairyGUI;
 using UnityEngine;
 using UnityEngine.UI;
-using RenveToGSDK;
-using CyvaTec.Games.Rules;
 using CyvaTec.Games.Entity;
 using System.Collections.Generic;
 

@@ -5,7 +5,6 @@ using System.Threading;
 using UnityEngine;
 using CyvaTec.Games.Entity;
 using CyvaTec.Games.Framework;
-using CyvaTec.Games.Framework.Discovery;
 using CyvaTec.Games.Runtime.Serialization.Protobuf;
 
 
@@ -177,7 +176,12 @@ namespace CyvaTec.Games.Framework.Networking
                 socket.BeginReceive(buffer, 0, buffer.Length, 0, (asyncResult) => {
                     // count is the number of fresh bytes in the shared 2048-byte buffer; offset
                     // walks through them.
-                    int count = socket.EndReceive(asyncResult);
+                    // A disposed, closed or reset socket ends receiving here; an exception on this
+                    // pool thread would end the process.
+                    Socket s = socket;
+                    int count = 0;
+                    try { if (s != null) count = s.EndReceive(asyncResult); } catch (Exception) { }
+                    if (count <= 0) return;
                     int offset = 0;
 
                     //处理粘包，需要考虑数据量跨包异常

@@ -1,0 +1,76 @@
+// The start: does Unity's part of opening the game. It creates the root objects of the scene the
+// game expects, runs the engine stand-in's frame loop, and reads a remote control from standard input:
+//   a KeyCode name (RightArrow, Return, Escape, ...)  presses that key for one frame
+//   show                                              prints the screen
+//   wait N                                            lets N seconds of game time pass
+// After each line the loop runs on in simulated time until the screen is idle.
+// `Player test` opens the second scene (src/test) instead of the main one.
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using FairyGUI;
+
+public static class Player
+{
+    /// <summary>The main scene's root objects, as the scene file would create them.</summary>
+    public static void CreateMainScene()
+    {
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        new GameObject("UIManager").AddComponent<UIManager>();
+        GameObject audio = new GameObject("AudioManager");
+        audio.AddComponent<AudioSource>();
+        audio.AddComponent<AudioManager>();
+        new GameObject("GameManager").AddComponent<GameManager>();
+    }
+
+    /// <summary>The second scene (src/test): its root object with test.UIManager.</summary>
+    public static void CreateTestScene()
+    {
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        new GameObject("UIManager").AddComponent<test.UIManager>();
+    }
+
+    /// <summary>Opens scene 0 of the build: the main scene, or the test scene.</summary>
+    public static void Start(bool testScene)
+    {
+        SceneManager.SceneBuilders[0] = testScene ? (Action)CreateTestScene : CreateMainScene;
+        SceneManager.LoadScene(0);
+    }
+
+    public static void Main(string[] args)
+    {
+        Start(args.Length > 0 && args[0] == "test");
+        EngineLoop.RunUntilIdle();
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#"))
+            {
+                continue;
+            }
+            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words[0] == "show")
+            {
+                Console.WriteLine(GRoot.inst.Print());
+            }
+            else if (words[0] == "wait" && words.Length > 1)
+            {
+                EngineLoop.RunFor(float.Parse(words[1]));
+            }
+            else if (Enum.TryParse(words[0], out KeyCode key))
+            {
+                EngineLoop.PressKey(key);
+                EngineLoop.RunUntilIdle();
+            }
+            else
+            {
+                Console.WriteLine("? " + line);
+            }
+        }
+    }
+}

@@ -1,0 +1,5 @@
+public enum BattleProgress
+{
+    LOADING,
+    BATTLE
+}

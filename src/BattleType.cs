@@ -1,0 +1,7 @@
+public enum BattleType
+{
+    STORY,
+    LEVEL,
+    AI,
+    GUIDE
+}

@@ -1,0 +1,5 @@
+public enum ButtonType
+{
+    ShowBest,
+    Close
+}

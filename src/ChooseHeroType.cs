@@ -1,0 +1,6 @@
+public enum ChooseHeroType
+{
+    DIRCHOOSE,
+    TEAM,
+    TRAIN
+}

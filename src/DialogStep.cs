@@ -1,0 +1,5 @@
+// Dialog.Step: when in a level a dialog is spoken.
+public enum DialogStep
+{
+    BEFOREBATTLE1 = 0
+}

@@ -1,0 +1,5 @@
+public enum GameNetType
+{
+    LOCAL,
+    INTERNET
+}

@@ -1,0 +1,21 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The game's clock. After login it is the server time the gateway sent (NetManager.loginTimeStamp)
+/// plus the real time elapsed since it arrived (LoginRealTime, Time.realtimeSinceStartup then);
+/// before any login it is the machine's clock.
+/// </summary>
+public static class TimeUtil
+{
+    public static float LoginRealTime;
+
+    public static DateTime GetNowTime()
+    {
+        if (NetManager.loginTimeStamp > 0)
+        {
+            return NetManager.ConvertLongToDateTime(NetManager.loginTimeStamp).AddSeconds(Time.realtimeSinceStartup - LoginRealTime);
+        }
+        return DateTime.Now;
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+// The game's clock (TimeUtil) and the currency rule of GameManager.IsMoneyEnough (MoneyType).
+public class TimeUtilTests
+{
+    static string Root([CallerFilePath] string file = "")
+    {
+        return System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(file), "..", ".."));
+    }
+
+    [Fact]
+    public void BeforeLoginTheClockIsTheMachines()
+    {
+        EngineLoop.Reset();
+        NetManager.loginTimeStamp = 0;
+        DateTime before = DateTime.Now;
+        DateTime now = TimeUtil.GetNowTime();
+        Assert.InRange(now, before, DateTime.Now);
+    }
+
+    [Fact]
+    public void AfterLoginTheClockIsServerTimePlusRealTimeSinceLogin()
+    {
+        EngineLoop.Reset();
+        try
+        {
+            EngineLoop.RunFor(2f);
+            NetManager.loginTimeStamp = 1700000000;
+            TimeUtil.LoginRealTime = Time.realtimeSinceStartup;
+            DateTime server = NetManager.ConvertLongToDateTime(1700000000);
+            Assert.Equal(server, TimeUtil.GetNowTime());
+
+            Time.timeScale = 0.5f;
+            EngineLoop.RunFor(10f);
+            double elapsed = (TimeUtil.GetNowTime() - server).TotalSeconds;
+            // Real time counts, not game time slowed by timeScale.
+            Assert.InRange(elapsed, 9.99, 10.05);
+        }
+        finally
+        {
+            NetManager.loginTimeStamp = 0;
+            TimeUtil.LoginRealTime = 0;
+        }
+    }
+
+    [Fact]
+    public void IsMoneyEnoughSpendsDiamondsForZuanshiAndCoinsForOne()
+    {
+        EngineLoop.Reset();
+        EngineLoop.ProjectRoot = Root();
+        GameManager gm = (GameManager)RuntimeHelpers.GetUninitializedObject(typeof(GameManager));
+        typeof(GameManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, gm);
+        gm.localdata = new LocalData();
+        gm.localdata.Init("hylmdata.db");
+        gm.savedata = new SaveData();
+        gm.savedata.account.diamond = 300;
+        gm.savedata.account.coin = 500;
+
+        Assert.True(gm.IsMoneyEnough(MoneyType.zuanshi, 200, true));
+        Assert.Equal(100, gm.savedata.account.diamond);
+        Assert.Equal(500, gm.savedata.account.coin);
+
+        Assert.True(gm.IsMoneyEnough(1, 500));
+        Assert.Equal(0, gm.savedata.account.coin);
+        Assert.Equal(100, gm.savedata.account.diamond);
+    }
+}
