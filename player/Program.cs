@@ -43,6 +43,7 @@ public static class Player
 
     public static void Main(string[] args)
     {
+        Application.QuitHandler = () => Environment.Exit(0);
         Start(args.Length > 0 && args[0] == "test");
         EngineLoop.RunUntilIdle();
         string line;

@@ -11,6 +11,7 @@
 //                        short name across the loaded assemblies (game scripts, SkeletonAnimation, MeshRenderer...)
 //   inactive             the last object starts inactive
 //   tag <tag>            the last object's tag
+//   set <Type> <field> <value>   sets a public field of that component of the last object (numbers, bools, strings)
 // The result is a template: its scripts never run; Instantiate makes the live copy (then Awake, OnEnable...).
 using System;
 using System.Collections.Generic;
@@ -107,6 +108,12 @@ namespace UnityEngine
                         case "component": current.AddComponent(FindComponentType(arg, file)); break;
                         case "inactive": current.activeSelfValue = false; break;
                         case "tag": current.tag = arg; break;
+                        case "set":
+                            string[] a = arg.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+                            Component c = current.GetComponent(FindComponentType(a[0], file));
+                            var f = c.GetType().GetField(a[1]);
+                            f.SetValue(c, Convert.ChangeType(a[2], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                            break;
                         default: throw new FormatException(file + ": unknown statement '" + line + "'");
                     }
                 }

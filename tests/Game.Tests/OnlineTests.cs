@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Runtime.CompilerServices;
+using CyvaTec.Games.Entity;
+using GameServer;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+// The game online (itempay on, GSDK_INTERNAL 0) against the server stand-in (stubs/GameServer) started here on
+// loopback ports chosen free; the client reaches its HTTP hosts through the stand-in as its proxy.
+[Collection("engine")]
+public class OnlineTests
+{
+    static string Root([CallerFilePath] string file = "")
+    {
+        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
+    }
+
+    // Runs frames until done() or 20 s of real time (replies come from sockets, so real time must pass).
+    static void RunUntil(Func<bool> done)
+    {
+        Stopwatch w = Stopwatch.StartNew();
+        while (!done() && w.Elapsed.TotalSeconds < 20)
+        {
+            EngineLoop.Frame();
+            System.Threading.Thread.Sleep(5);
+        }
+        Assert.True(done());
+    }
+
+    [Fact]
+    public void CloudSaveRestoresOnLoginEnterGameHasTheEightPartsAndMailRewardsReachTheSave()
+    {
+        using (StandInServer server = StandInServer.Start(0, 0, 0))
+        {
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + server.HttpPort);
+            Environment.SetEnvironmentVariable("GSDK_INTERNAL", "0");
+            string dir = Path.Combine(Path.GetTempPath(), "online-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            EngineLoop.Reset();
+            EngineLoop.ProjectRoot = Root();
+            EngineLoop.PersistentDataPath = dir;
+            Player.Start(false);
+            EngineLoop.RunUntilIdle();
+            GameManager gm = GameManager.GetInstance();
+            Assert.Equal(GameNetType.INTERNET, gm.gamenettype);
+            RunUntil(() => NetManager.loginIP == "127.0.0.1" && gm.AnnounceList.Count > 0);
+
+            // Upload a cloud save for the WeChat account the SDK stand-in signs in, then list it.
+            string account = "wx_player1";
+            gm.savedata.SetSaveAccount(account);
+            string added = null, listed = null;
+            ServerSaveData.GetInstance().AddSaveData(r => added = r);
+            RunUntil(() => added != null);
+            Assert.Equal(0, (int)JsonMapper.ToObject(added)["status"]);
+            ServerSaveData.GetInstance().LoadList(account, r => listed = r);
+            RunUntil(() => listed != null);
+            Assert.Equal(1, JsonMapper.ToObject(listed)["data"].Count);
+
+            // WeChat login (the start panel's focused button): no character yet, so the cloud save is restored
+            // and a character is made with its nickname; entering uploads the eight parts.
+            EngineLoop.PressKey(KeyCode.Return);
+            RunUntil(() => NetManager.IsLogin() && NetManager.checkDataFull() && !NetManager.HasMessageToRequest());
+            Character character = server.State.Accounts[account].Single();
+            Assert.Equal(gm.savedata.account.nickname, character.Data.Name);
+            Assert.Equal(NetManager.namelist.OrderBy(n => n), character.Entities.Keys.OrderBy(n => n));
+            Assert.Empty(server.State.CloudSaves);
+
+            // Mail: take the first mail's rewards as the mail item does; the coins reach the save and the server
+            // marks the mail received.
+            GetMailsResponse mails = null;
+            ClientCommand.MailsResultAct = r => mails = r;
+            NetManager.Session.GetMails(new GetMailsRequest { Index = 0, Count = 50 });
+            RunUntil(() => mails != null);
+            Assert.Equal(3, mails.Items.Count);
+            MailItem item = new MailItem { _data = mails.Items[0] };
+            int coin = gm.savedata.account.coin;
+            gm.ToGetReward(item.Take(), true);
+            NetManager.Session.ReceiveMail(new IdMessage { Id = item._data.Id });
+            RunUntil(() => !NetManager.HasMessageToRequest());
+            Assert.Equal(coin + 5000, gm.savedata.account.coin);
+            Assert.Equal(MailStatus.Received, character.Mails[0].Status);
+            ClientCommand.MailsResultAct = null;
+        }
+    }
+}
