@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using GSDKUnityLib;
 using GSDKUnityLib.Pay;
+using GSDKUnityLib.Pay.CheckOrder;
 
 /// <summary>
 /// Billing glue around the platform SDK: the products (Resources "payprops", one a line:
@@ -93,7 +94,26 @@ public class GSDKpay
         GSDK.Instance.StartPayAsync(info, (PayResultInfo result) =>
         {
             Debug.Log("支付结果:" + result.Status + " 订单号:" + result.Order);
-            if (result.Status == EPayResultStatus.Success)
+            if (result.Status == EPayResultStatus.Success && IsCheckOrder)
+            {
+                // Store builds keep the order and deliver only on a Success order check; a failed
+                // check leaves it for ShopPanel's re-check (BuDan).
+                SaveData savedata = GameManager.GetInstance().savedata;
+                savedata.AddPayStr(result.Order, info.PropID);
+                GSDK.Instance.StartCheckOrderAsync(result.Order, (CheckOrderResultInfo check) =>
+                {
+                    if (check.Status == ECheckOrderResultStatus.Success)
+                    {
+                        savedata.DeletePayStr(check.Order);
+                        BuySuccess(info);
+                    }
+                    else
+                    {
+                        savedata.UpdatePayStr(check.Order, 1);
+                    }
+                });
+            }
+            else if (result.Status == EPayResultStatus.Success)
             {
                 BuySuccess(info);
             }

@@ -513,7 +513,7 @@ public class PubPanel : GPanelBase
 
 
 
-        List<RewardProcess> prosslist= GameManager.GetInstance().ToGetReward(rwardlist);
+        List<RewardProcess> prosslist= GameManager.GetInstance().ToGetReward(rwardlist, true);
 
         // Every branch below passes control back through doNextShow once its panel closes. The
         // item branch skips this when CheckShowOver reports the sequence is finished.

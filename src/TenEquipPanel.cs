@@ -134,7 +134,7 @@ public class TenEquipPanel : GPanelBase
         if (prolist == null)
         {
             // Without a supplied process list, one is built from the rewards.
-            prolist = GameManager.GetInstance().ToGetReward(rewardlist);
+            prolist = GameManager.GetInstance().ToGetReward(rewardlist, true);
         }
         rewardprocesslist = prolist;
         // Show must run first: on first use it creates the component, and Init fills

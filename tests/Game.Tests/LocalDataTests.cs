@@ -32,7 +32,7 @@ public class LocalDataTests
     {
         LocalData d = Load();
         Assert.Equal(8, d.herolist.Count);
-        Assert.Equal(6, d.monsterlist.Count);
+        Assert.Equal(16, d.monsterlist.Count);
         Assert.Equal(9, d.equiplist.Count);
         Assert.Equal(14, d.levels.Count);
         Assert.Single(d.speciallevels);

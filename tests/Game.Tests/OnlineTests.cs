@@ -54,6 +54,8 @@ public class OnlineTests
             // Upload a cloud save for the WeChat account the SDK stand-in signs in, then list it.
             string account = "wx_player1";
             gm.savedata.SetSaveAccount(account);
+            gm.savedata.SetNickName("Cloud");
+            for (int i = 0; i < gm.savedata.account.guide.Count; i++) gm.savedata.account.guide[i] = 1;
             string added = null, listed = null;
             ServerSaveData.GetInstance().AddSaveData(r => added = r);
             RunUntil(() => added != null);
@@ -62,19 +64,24 @@ public class OnlineTests
             RunUntil(() => listed != null);
             Assert.Equal(1, JsonMapper.ToObject(listed)["data"].Count);
 
-            // WeChat login (the start panel's focused button): no character yet, so the cloud save is restored
+            // The announcements came up first: Back closes them. WeChat login (the start panel's focused button):
+            // no character yet, so the cloud save (its tutorial done) is restored
             // and a character is made with its nickname; entering uploads the eight parts.
+            EngineLoop.PressKey(KeyCode.Escape);
+            EngineLoop.RunUntilIdle();
             EngineLoop.PressKey(KeyCode.Return);
-            RunUntil(() => NetManager.IsLogin() && NetManager.checkDataFull() && !NetManager.HasMessageToRequest());
+            RunUntil(() => NetManager.IsLogin() && NetManager.checkDataFull() && !NetManager.HasMessageToRequest() && MainMenu.GetInstance().transform != null);
             Character character = server.State.Accounts[account].Single();
-            Assert.Equal(gm.savedata.account.nickname, character.Data.Name);
+            Assert.Equal("Cloud", character.Data.Name);
             Assert.Equal(NetManager.namelist.OrderBy(n => n), character.Entities.Keys.OrderBy(n => n));
             Assert.Empty(server.State.CloudSaves);
 
             // Mail: take the first mail's rewards as the mail item does; the coins reach the save and the server
             // marks the mail received.
             GetMailsResponse mails = null;
-            ClientCommand.MailsResultAct = r => mails = r;
+            // ClientCommand (internal) hands the reply to its MailsResultAct, as MailPanel sets it.
+            var resultAct = typeof(NetManager).Assembly.GetType("ClientCommand").GetField("MailsResultAct");
+            resultAct.SetValue(null, (Action<GetMailsResponse>)(r => mails = r));
             NetManager.Session.GetMails(new GetMailsRequest { Index = 0, Count = 50 });
             RunUntil(() => mails != null);
             Assert.Equal(3, mails.Items.Count);
@@ -85,7 +92,7 @@ public class OnlineTests
             RunUntil(() => !NetManager.HasMessageToRequest());
             Assert.Equal(coin + 5000, gm.savedata.account.coin);
             Assert.Equal(MailStatus.Received, character.Mails[0].Status);
-            ClientCommand.MailsResultAct = null;
+            resultAct.SetValue(null, null);
         }
     }
 }

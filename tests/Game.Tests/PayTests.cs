@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -30,6 +31,7 @@ public class PayTests
         gm.localdata.Init("hylmdata.db");
         gm.savedata = new SaveData();
         gm.savedata.Init(true);
+        Environment.SetEnvironmentVariable("GSDK_INTERNAL", "0");
         GSDK.Instance.Initialize(null);
         GSDKpay.GetInstance().Init();
         return gm.savedata;
@@ -78,5 +80,44 @@ public class PayTests
         Assert.Equal(coin + coins.addCoin, save.account.coin);
         Assert.Equal("2", save.GetAction("pay"));
         Assert.Empty(EngineLoop.Errors);
+    }
+    [Fact]
+    public void StaminaPurchaseEndsUnpaidAndGrantsNothing()
+    {
+        SaveData save = NewGame();
+        int power = save.account.power;
+        // LevelItem's "not enough stamina" notice buys pack 7 (or 10 on two channels) this way.
+        GSDKpay.GetInstance().CallPay(GSDKpay.GetInstance().getProp(7).id, null);
+        EngineLoop.RunUntilIdle();
+        Assert.Equal(power, save.account.power);
+        Assert.Equal("0", save.GetAction("pay"));
+        Assert.Empty(save.paystrList);
+    }
+
+    [Fact]
+    public void PaidOrderFailingItsCheckIsKeptForRecheckAndGrantsNothing()
+    {
+        SaveData save = NewGame();
+        int diamond = save.account.diamond;
+        GSDK.Instance.TestPayAnswer = EPayResultStatus.Success;
+        try
+        {
+            GSDKpay.GetInstance().CallPay(1, null);
+        }
+        finally
+        {
+            GSDK.Instance.TestPayAnswer = EPayResultStatus.NotPaid;
+        }
+        EngineLoop.RunUntilIdle();
+        Assert.Equal(diamond, save.account.diamond);
+        Assert.Single(save.paystrList);
+        Assert.Equal(1, save.paystrList[0].count);
+    }
+
+    [Fact]
+    public void GiftCodeIsRefusedByUseLocalCode()
+    {
+        SaveData save = NewGame();
+        Assert.Equal(0, save.UseLocalCode("paytestopen"));
     }
 }

@@ -2,7 +2,9 @@
 // machines. A package is a plain text view file, Assets/Resources/ui/<pkg>.txt, read through
 // UnityEngine.Resources.Load("ui/<pkg>") as a TextAsset. Format (one item a line):
 //
-//   # comment                       blank lines and lines starting with '#' are skipped; indentation is free
+//   # comment                       blank lines and lines starting with '#' are skipped; indentation is free,
+//                                   except that a "component" line starts a component only when not indented
+//                                   (an indented one is a component child)
 //   component <Name> [button|progress] [w=N] [h=N] [scroll] [text="..."]
 //                                   starts a component; the lines below, up to the next "component", belong to it;
 //                                   "button"/"progress": CreateObject (and list items) make a GButton/GProgressBar
@@ -65,8 +67,12 @@ namespace FairyGUI
         public string assetPath;
         readonly Dictionary<string, CompDef> comps = new Dictionary<string, CompDef>();
 
+        // Every missing lookup, for tests (cleared by the caller).
+        public static readonly List<string> Missing = new List<string>();
+
         internal static void TraceMissing(string what, string n, GComponent inObj)
         {
+            Missing.Add(what + " '" + n + "' in " + (inObj == null ? "?" : inObj.Describe()));
             if (trace) Console.Error.WriteLine("[fairy] missing " + what + " '" + n + "' in " + (inObj == null ? "?" : inObj.Describe()));
         }
 
@@ -84,9 +90,10 @@ namespace FairyGUI
 
         public static UIPackage GetByName(string n) { return n != null && packages.TryGetValue(n, out UIPackage p) ? p : null; }
 
+        // By name or by the asset path it was added with (FairyGUI keeps both).
         public static void RemovePackage(string n)
         {
-            if (!packages.Remove(n)) throw new ArgumentException("FairyGUI: '" + n + "' is not a valid package id or name.");
+            if (!packages.Remove(n.Substring(n.LastIndexOf('/') + 1))) throw new ArgumentException("FairyGUI: '" + n + "' is not a valid package id or name.");
         }
 
         public static void RemoveAllPackages() { packages.Clear(); }
@@ -118,6 +125,7 @@ namespace FairyGUI
             if (!comps.TryGetValue(compName, out CompDef def))
             {
                 Debug.LogError("FairyGUI: resource not found - " + compName + " in " + name);
+                Missing.Add("component '" + compName + "' in package " + name);
                 if (trace) Console.Error.WriteLine("[fairy] missing component '" + compName + "' in package " + name);
                 return null;
             }
@@ -228,7 +236,7 @@ namespace FairyGUI
                     if (eq < 0) opts[toks[i]] = "";
                     else opts[toks[i].Substring(0, eq)] = toks[i].Substring(eq + 1).Trim('"');
                 }
-                if (toks[0] == "component")
+                if (toks[0] == "component" && !char.IsWhiteSpace(raw[0]))
                 {
                     cur = new CompDef { name = toks[1], opts = opts };
                     comps[cur.name] = cur;

@@ -17,6 +17,9 @@ namespace Spine.Unity
         public string initialSkinName;
         public float timeScale = 1f;
         public Material customMat;
+        // The prefab's starting animation (set in a prefab with `set SkeletonAnimation _animationName idle`).
+        public string _animationName;
+        public bool loop;
 
         AnimationState stateValue;
         Skeleton skeletonValue;
@@ -44,6 +47,7 @@ namespace Spine.Unity
             data = data ?? SkeletonData.Empty();
             skeletonValue = new Skeleton(data);
             stateValue = new AnimationState(data);
+            if (!string.IsNullOrEmpty(_animationName)) stateValue.SetAnimation(0, _animationName, loop);
         }
 
         // Built when the object wakes, while it still has the names it was instantiated with.
