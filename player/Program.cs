@@ -3,6 +3,7 @@
 //   a KeyCode name (RightArrow, Return, Escape, ...)  presses that key for one frame
 //   show                                              prints the screen
 //   wait N                                            lets N seconds of game time pass
+//   hold KEY N                                        holds a key down for N seconds (a long press)
 // After each line the loop runs on in simulated time until the screen is idle.
 // `Player test` opens the second scene (src/test) instead of the main one.
 using System;
@@ -62,6 +63,11 @@ public static class Player
             else if (words[0] == "wait" && words.Length > 1)
             {
                 EngineLoop.RunFor(float.Parse(words[1]));
+            }
+            else if (words[0] == "hold" && words.Length > 2 && Enum.TryParse(words[1], out KeyCode held))
+            {
+                EngineLoop.HoldKey(held, float.Parse(words[2]));
+                EngineLoop.RunUntilIdle();
             }
             else if (Enum.TryParse(words[0], out KeyCode key))
             {

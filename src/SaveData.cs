@@ -518,7 +518,8 @@ public class SaveData
     }
 
     /// <summary>
-    /// A brand-new game: full stamina, rank 1, the starting hero (hero 1) in the middle team slot,
+    /// A brand-new game: full stamina, rank 1, the starting hero (hero 1) in the front team slot 2
+    /// (Guide03 puts the summoned hero into the empty centre slot 5),
     /// and a save object for every map, chapter and level in the data.
     /// </summary>
     void NewSave()
@@ -539,7 +540,7 @@ public class SaveData
         hero.lv = 1;
         hero.step = 1;
         herolist.Add(hero);
-        account.teamlist[4] = first;
+        account.teamlist[1] = first;
     }
 
     // Map -> chapter -> level saves in data order; chaptersaves and levelsaves hold the same objects.

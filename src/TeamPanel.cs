@@ -88,6 +88,7 @@ public class TeamPanel : GPanelBase
 	public void ClickHero(int heroId)
 	{
 		SaveData savedata = GameManager.GetInstance().savedata;
+		int oldpower = GameManager.GetInstance().GetFightPower();
 		int oldpos = savedata.IsOnBattle(heroId);
 		int current = savedata.account.teamlist[choosepos - 1];
 		if (oldpos > 0)
@@ -96,7 +97,8 @@ public class TeamPanel : GPanelBase
 		}
 		savedata.SetTeamHero(choosepos, heroId);
 		RefreshAll();
-		UIManager.GetInstance().RefershAccount();
+		// The power change shows as the other team changes do; during Guide03 it also moves the guide on.
+		PowerChangePanel.GetInstance().Refresh(GameManager.GetInstance().GetFightPower() - oldpower);
 	}
 
 	public override void Show(bool b)

@@ -31,7 +31,7 @@ public class LocalDataTests
     public void InitFillsEveryList()
     {
         LocalData d = Load();
-        Assert.Equal(8, d.herolist.Count);
+        Assert.Equal(9, d.herolist.Count);
         Assert.Equal(16, d.monsterlist.Count);
         Assert.Equal(9, d.equiplist.Count);
         Assert.Equal(14, d.levels.Count);

@@ -41,15 +41,9 @@ public class MenuJobTests
             gm.savedata.account.guide[i] = 9;
         EngineLoop.PressKey(KeyCode.Return);
         EngineLoop.RunUntilIdle();
-        Assert.True(MainMenu.GetInstance().gcom.visible);
+        Assert.True(MainMenu.GetInstance().gcom != null && MainMenu.GetInstance().gcom.visible, string.Join("\n", EngineLoop.Errors));
         EngineLoop.Errors.Clear();
         return gm;
-    }
-
-    static void Call(object target, string method, params object[] args)
-    {
-        target.GetType().GetMethod(method, Any).Invoke(target, args);
-        EngineLoop.RunUntilIdle();
     }
 
     static FairyGUI.GObject Child(GPanelBase panel, string name)
@@ -59,7 +53,6 @@ public class MenuJobTests
 
     static void Click(FairyGUI.GObject btn)
     {
-        File.AppendAllText("/tmp/jobs/err.txt", string.Join("\n", EngineLoop.Errors.ConvertAll(e => e.ToString().Split('\n')[0] + e.ToString().Split('\n')[1])) + "\n---\n"); //DBG
         btn.onClick.Call();
         EngineLoop.RunUntilIdle();
     }
@@ -232,7 +225,10 @@ public class MenuJobTests
     {
         GameManager gm = Menu();
         Click(MainMenu.GetInstance().dicbtn);
-        Assert.True(DicPanel.GetInstance().gcom.visible);
+        FairyGUI.GComponent list = DicPanel.GetInstance().gcom.GetChild("dicContent").asCom.GetChild("HeroList").asCom.GetChild("HeroList").asCom;
+        Assert.Equal(gm.localdata.herolist.Count, list.numChildren);
+        Click(list.GetChildAt(0));
+        Assert.True(DicDetailPanel.GetInstance().gcom.visible);
     }
 
     [Fact]

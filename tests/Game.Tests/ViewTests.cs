@@ -72,7 +72,8 @@ public class ViewTests
             EngineLoop.RunUntilIdle();
         }
         Assert.True(panels.Count() > 60, "panel classes found: " + panels.Count());
-        failures.AddRange(UIPackage.Missing.Distinct());
+        // GPanelBase.Show tests for "open" and "close" itself: a view may go without them.
+        failures.AddRange(UIPackage.Missing.Distinct().Where(m => !m.StartsWith("transition 'open'") && !m.StartsWith("transition 'close'")));
         failures.AddRange(EngineLoop.Errors.Where(FromView).Select(Where).Distinct());
         Assert.True(failures.Count == 0, string.Join("\n", failures));
     }

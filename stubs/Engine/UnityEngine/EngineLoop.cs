@@ -20,6 +20,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static string projectRoot, persistentDataPath;
+        static float fixedLag;// game time not yet run by FixedUpdate steps
 
         // Things that report busy keep RunUntilIdle running (stand-ins of tweens and transitions add theirs).
         public static readonly List<Func<bool>> BusySources = new List<Func<bool>>();
@@ -72,6 +73,7 @@ namespace UnityEngine
             destroyQueue.Clear();
             Errors.Clear();
             Time.Reset();
+            fixedLag = 0;
             Input.Reset();
             PlayerPrefs.Reload();
             Resources.Clear();
@@ -84,6 +86,9 @@ namespace UnityEngine
 
         public static void PressKey(KeyCode key) { Input.Press(key); }
 
+        // Holds the key down from the next frame on for that much simulated time (a long press of the remote).
+        public static void HoldKey(KeyCode key, float seconds) { Input.Hold(key, Math.Max(1, (int)Math.Ceiling(seconds / FrameStep))); }
+
         public static void Frame()
         {
             Time.Advance(FrameStep);
@@ -91,11 +96,14 @@ namespace UnityEngine
             SceneManager.Update();
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (!mb.started && Runs(mb)) { mb.started = true; mb.Message("Start"); }
-            if (Time.timeScale > 0)
+            float frameDelta = Time.deltaTime;
+            for (fixedLag += frameDelta; fixedLag >= Time.fixedDeltaTime - 1e-6f; fixedLag -= Time.fixedDeltaTime)
             {
+                Time.deltaTime = Time.fixedDeltaTime;
                 CallAll("FixedUpdate");
                 ResumeCoroutines(Coroutine.Phase.Fixed);
             }
+            Time.deltaTime = frameDelta;
             CallAll("Update");
             ResumeCoroutines(Coroutine.Phase.Update);
             try { OnFrame?.Invoke(); } catch (Exception e) { Report(e); }

@@ -10,18 +10,27 @@ namespace UnityEngine
         static readonly Queue<KeyCode> pending = new Queue<KeyCode>();
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 
+        static readonly Dictionary<KeyCode, int> holding = new Dictionary<KeyCode, int>();
+
         internal static void Press(KeyCode key) { pending.Enqueue(key); }
+        // The key goes down on the next frame and stays held for that many frames.
+        internal static void Hold(KeyCode key, int frames) { pending.Enqueue(key); holding[key] = frames; }
         internal static bool Pending { get { return pending.Count > 0 || held.Count > 0 || up.Count > 0; } }
 
-        internal static void Reset() { pending.Clear(); held.Clear(); down.Clear(); up.Clear(); }
+        internal static void Reset() { pending.Clear(); held.Clear(); down.Clear(); up.Clear(); holding.Clear(); }
 
         // Frame start: keys down last frame go up; the next queued press goes down (one press a frame).
         internal static void BeginFrame()
         {
             down.Clear();
             up.Clear();
-            foreach (KeyCode k in held) up.Add(k);
-            held.Clear();
+            foreach (KeyCode k in held)
+            {
+                if (holding.TryGetValue(k, out int n) && n > 1) { holding[k] = n - 1; continue; }
+                holding.Remove(k);
+                up.Add(k);
+            }
+            held.ExceptWith(up);
             if (pending.Count > 0 && !up.Contains(pending.Peek()))
             {
                 KeyCode k = pending.Dequeue();
