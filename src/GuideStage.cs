@@ -14,7 +14,7 @@ public class GuideStage : GPanelBase
     Typer typer;
     private int guideIndex;
     //是否能点击
-    public bool guideOver = true;
+    public bool guideOver = false;
     private Action action;
     public int heroIndex;
     private MonoComponent mono;

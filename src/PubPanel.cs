@@ -618,7 +618,7 @@ public class PubPanel : GPanelBase
 
     private void CheckGuide()
     {
-        if (!GuideStage.GetInstance().guideOver)
+        if (GuideStage.GetInstance().transform != null && !GuideStage.GetInstance().guideOver)
         {
             GuideStage.GetInstance().GoOnGuide();        
         }

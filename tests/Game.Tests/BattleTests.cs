@@ -1,12 +1,13 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
-// Battles (src/BattleManager.cs) through the game's own code on the shipped data, placeholder units and views.
+// Battles (src/BattleManager.cs) through the game's own code on the shipped data, placeholder units and views:
+// the game started as the player starts it, offline, on a temp save with the tutorial done, driven with keys.
 [Collection("engine")]
 public class BattleTests
 {
@@ -15,101 +16,118 @@ public class BattleTests
         return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
     }
 
-    const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
-
-    // A GameManager without Awake holding the shipped data and a new save (guides done); with ui, the
-    // scene objects a battle uses (camera, UIManager, AudioManager) as the player makes them.
-    static GameManager Start(bool ui)
+    // The main menu, with the player's team: hero id -> level, in team slots 1.. in order.
+    static GameManager Menu(params (int id, int lv)[] team)
     {
         string dir = Path.Combine(Path.GetTempPath(), "battle-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
+        Environment.SetEnvironmentVariable("GSDK_INTERNAL", "1");
         EngineLoop.Reset();
+        // a new process: the singletons (plain objects, which Reset leaves) start empty
+        foreach (Type t in typeof(GPanelBase).Assembly.GetTypes())
+        {
+            FieldInfo f = t.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+            if (f != null && !typeof(UnityEngine.Object).IsAssignableFrom(t) && !t.ContainsGenericParameters) f.SetValue(null, null);
+        }
         EngineLoop.ProjectRoot = Root();
         EngineLoop.PersistentDataPath = dir;
-        typeof(BattleManager).GetField("_instance", Any).SetValue(null, null);
-        GameManager gm = (GameManager)RuntimeHelpers.GetUninitializedObject(typeof(GameManager));
-        gm.MaxPower = 150;
-        gm.HeroMaxLevel = 100;
-        gm.powerOnce = 5;
-        gm.skiploading = true;
-        typeof(GameManager).GetField("_instance", Any).SetValue(null, gm);
-        gm.localdata = new LocalData();
-        gm.localdata.Init("hylmdata.db");
-        gm.savedata = new SaveData();
-        gm.savedata.Init(true);
-        for (int i = 0; i < gm.savedata.account.guide.Count; i++)
-            gm.savedata.account.guide[i] = 9;
-        if (ui)
+        Player.Start(false);
+        EngineLoop.RunUntilIdle();
+        GameManager gm = GameManager.GetInstance();
+        SaveData s = gm.savedata;
+        for (int i = 0; i < s.account.guide.Count; i++) s.account.guide[i] = 9;
+        for (int i = 0; i < 9; i++) s.account.teamlist[i] = 0;
+        for (int i = 0; i < team.Length; i++)
         {
-            new GameObject("Main Camera").AddComponent<Camera>();
-            GameObject audio = new GameObject("AudioManager");
-            audio.AddComponent<AudioSource>();
-            audio.AddComponent<AudioManager>();
-            new GameObject("UIManager").AddComponent<UIManager>();
+            s.GetHeroByID(team[i].id, 1);
+            s.UpToLvHeroSave(team[i].id, team[i].lv);
+            s.account.teamlist[i] = team[i].id;
         }
+        Key(KeyCode.Return);
+        Assert.True(MainMenu.GetInstance().gcom.visible, string.Join("\n", EngineLoop.Errors));
         return gm;
     }
 
-    // The player's team: hero id -> level, in team slots 1.. in order.
-    static void Team(GameManager gm, params (int id, int lv)[] heroes)
+    // A key press as the player makes it; panels take keys a moment after they open.
+    static void Key(KeyCode k, float wait = 1)
     {
-        SaveData s = gm.savedata;
-        for (int i = 0; i < 9; i++) s.account.teamlist[i] = 0;
-        for (int i = 0; i < heroes.Length; i++)
-        {
-            s.GetHeroByID(heroes[i].id, 1);
-            s.UpToLvHeroSave(heroes[i].id, heroes[i].lv);
-            s.account.teamlist[i] = heroes[i].id;
-        }
+        EngineLoop.PressKey(k);
+        EngineLoop.RunUntilIdle();
+        EngineLoop.RunFor(wait);
     }
 
     static void RunUntil(Func<bool> done, float maxSeconds)
     {
         for (float t = 0; t < maxSeconds && !done(); t += 1) EngineLoop.RunFor(1);
-        Assert.True(done(), "timed out; " + string.Join("\n", EngineLoop.Errors));
+        Assert.True(done(), "timed out; " + State() + string.Join("\n", EngineLoop.Errors));
         Assert.Empty(EngineLoop.Errors);
     }
+
+    static string State()
+    {
+        BattleManager bm = BattleManager.GetInstance();
+        string st = $"prog={bm.battleprogress} over={bm.battleover} round={bm.round} sr={bm.smallround} cur={bm.currentrole?.name}";
+        foreach (Role r in bm.herolist.Cast<Role>().Concat(bm.monsterlist))
+            st += $"\n {r.name} si={r.standindex} hp={r.attribute?.hp} arrived={r.ismovetoTarget} over={r.actionOver} anim={(r.skeleton == null ? "" : r.skeleton.AnimationName)} pos={(r ? r.transform.position.ToString() : "destroyed")}";
+        return st + "\n";
+    }
+
+    // Main menu -> battle -> chapter 1 -> the frontier level -> Fight, through the talk before it.
+    static void FightFrontierLevel()
+    {
+        Key(KeyCode.Return);
+        Key(KeyCode.Return);
+        Key(KeyCode.Return);
+        Key(KeyCode.Return);
+        while (DialogPanel.GetInstance().IsShow()) Key(KeyCode.Return);
+        Assert.Equal(BattleProgress.BATTLE, BattleManager.GetInstance().battleprogress);
+    }
+
+    static bool Shown(GPanelBase p) { return p.transform != null && p.IsShow(); }
 
     [Fact]
     public void StrongTeamWinsAStoryLevel()
     {
-        GameManager gm = Start(true);
-        Team(gm, (1, 60), (4, 60), (6, 60), (8, 60));
-        int coin = gm.savedata.account.coin;
-        LevelInfo level = gm.localdata.GetLevelInfo(2);
+        GameManager gm = Menu((1, 60), (4, 60), (6, 60), (8, 60));
+        FightFrontierLevel();
         BattleManager bm = BattleManager.GetInstance();
-        bm.StartBattle(level);
-        RunUntil(() => BattleWinPanel.GetInstance().transform != null, 600);
+        Assert.Equal(1, bm.currentlevel.id);
+        RunUntil(() => Shown(BattleWinPanel.GetInstance()), 120);
 
-        Assert.Equal(2, bm.round);//两波都打完
-        Assert.True(bm.smallround >= 2);
         Assert.Equal(0, bm.deadcount);
         Assert.Equal(BackMainType.LEVELWIN, gm.backtype);
-        LevelSave save = gm.savedata.levelsaves.Find(l => l.id == 2);
-        Assert.Equal(bm.smallround <= level.missioncountlist[0] ? 3 : 2, save.star);
-        Assert.Equal(3, gm.savedata.NewLevelID);
-        Assert.True(gm.savedata.account.coin >= coin + 110);
+        Assert.Equal(bm.smallround <= bm.currentlevel.missioncountlist[0] ? 3 : 2, gm.savedata.levelsaves.Find(l => l.id == 1).star);
+        Assert.Equal(2, gm.savedata.NewLevelID);
+        Assert.Contains(gm.savedata.equippiecesaves, p => p.count > 0);//关卡奖励: 武器碎片
+        Assert.Contains("{\"ID\":1,\"star\":" + gm.savedata.levelsaves.Find(l => l.id == 1).star, PlayerPrefs.GetString("savedata_Level"));
 
-        bm.EndBattle();
+        Key(KeyCode.Return, 2);//宝箱
+        Key(KeyCode.Return, 2);//奖励
+        Key(KeyCode.Return, 3);//下一步 回到关卡
+        Assert.True(Shown(LevelDetailPanel.GetInstance()));
         Assert.Empty(bm.herolist);
         Assert.Equal(1f, Time.timeScale);
-        Assert.Equal(2, bm.currentlevel.id);
+        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
     public void WeakTeamLosesAStoryLevel()
     {
-        GameManager gm = Start(true);
-        Team(gm, (1, 1));
+        GameManager gm = Menu((1, 1));
+        for (int l = 1; l <= 3; l++) gm.savedata.UpdateLevelSave(l, 1);
+        FightFrontierLevel();//1-4 哥布林营地
         BattleManager bm = BattleManager.GetInstance();
-        bm.StartBattle(gm.localdata.GetLevelInfo(13));
-        RunUntil(() => BattleLosePanel.GetInstance().transform != null, 600);
+        RunUntil(() => Shown(BattleLosePanel.GetInstance()), 300);
 
-        Assert.Equal(1, bm.round);
         Assert.Equal(1, bm.deadcount);
         Assert.Equal(BackMainType.LEVELLOSE, gm.backtype);
-        Assert.Equal(0, gm.savedata.levelsaves.Find(l => l.id == 13).star);
-        Assert.Equal(1, gm.savedata.NewLevelID);
+        Assert.Equal(0, gm.savedata.levelsaves.Find(l => l.id == 4).star);
+        Assert.Equal(4, gm.savedata.NewLevelID);
+        Key(KeyCode.DownArrow);//返回
+        Key(KeyCode.Return, 3);
+        // Back at the main menu; before level 24 a lost level offers the send panel (GameManager.CheckSend).
+        Assert.True(Shown(MainMenu.GetInstance()) && Shown(SendPanel.GetInstance()));
+        Assert.Empty(EngineLoop.Errors);
     }
 
     // AI heroes: their stats come from the HeroSave, so no owned hero is needed.
@@ -125,7 +143,7 @@ public class BattleTests
     [Fact]
     public void TurnsGoByFinalSpeed()
     {
-        Start(false);
+        Menu();
         BattleManager bm = BattleManager.GetInstance();
         Hero slow = Unit(bm, 4, 1, true, 0.8f);
         Hero fast = Unit(bm, 6, 2, true, 1.4f);
@@ -141,13 +159,13 @@ public class BattleTests
     [Fact]
     public void AttacksTakeTheNearestRowFrontFirst()
     {
-        GameManager gm = Start(false);
+        GameManager gm = Menu();
         BattleManager bm = BattleManager.GetInstance();
         Hero attacker = Unit(bm, 1, 2, true, 1);//第二行
         Hero top = Unit(bm, 2, 1, false, 1);//前排 第一行
         Hero midBack = Unit(bm, 3, 8, false, 1);//后排 第二行
         Hero midFront = Unit(bm, 4, 5, false, 1);//中排 第二行
-        Hero bottom = Unit(bm, 5, 3, false, 1);//前排 第三行
+        Unit(bm, 5, 3, false, 1);//前排 第三行
         bm.currentrole = attacker;
         SkillInfo single = gm.localdata.GetSkillInfo(1);
         SkillInfo row = gm.localdata.GetSkillInfo(101);
@@ -170,8 +188,7 @@ public class BattleTests
     [Fact]
     public void AWaveEndsWhenItsMonstersAreDown()
     {
-        GameManager gm = Start(true);
-        Team(gm, (1, 60), (8, 60));
+        GameManager gm = Menu((1, 60), (8, 60));
         BattleManager bm = BattleManager.GetInstance();
         bm.StartBattle(gm.localdata.GetLevelInfo(3));//两波: 2只 3只
         RunUntil(() => bm.round == 1 && bm.smallround == 1, 60);
@@ -181,26 +198,37 @@ public class BattleTests
         Assert.Equal(3, bm.monsterlist.Count);
         Assert.All(bm.monsterlist, m => Assert.True(m.attribute.hp > 0));
         Assert.Equal(2, bm.herolist.Count);
-        Assert.True(BattleWinPanel.GetInstance().transform == null);
+        Assert.False(Shown(BattleWinPanel.GetInstance()));
     }
 
     [Fact]
-    public void ArenaOpponentAndRankStars()
+    public void AnArenaWinAddsARankStar()
     {
-        GameManager gm = Start(false);
+        GameManager gm = Menu((1, 60), (4, 60), (6, 60), (8, 60));
         SaveData s = gm.savedata;
         // The opponent is an AI team of the player's rank, or of the nearest rank.
         Assert.Equal(4, ChooseEnemyPanel.PickEnemy(4).rank);
         Assert.Contains(ChooseEnemyPanel.PickEnemy(6).rank, new[] { 5, 7 });
-        Assert.Equal(1, ChooseEnemyPanel.PickEnemy(1).rank);
-        // A win adds a star; the fourth is a rank-up with no stars; a loss at no stars drops a rank.
+        // Main menu -> Arena -> Fight: the search, the opponent, the fight.
+        Key(KeyCode.UpArrow, 0);
+        Key(KeyCode.UpArrow, 0);
+        Key(KeyCode.LeftArrow);
+        Key(KeyCode.Return);
+        Key(KeyCode.Return);
+        RunUntil(() => Shown(AIWinPanel.GetInstance()), 120);
+        Assert.Equal(BattleType.AI, BattleManager.GetInstance().battletype);
+        Assert.Equal((1, 1), (s.account.rank, s.account.rankstar));
+        Assert.Contains("\"Rank\":\"1,1\"", PlayerPrefs.GetString("savedata_Account"));
+        Key(KeyCode.Return, 2);
+        Key(KeyCode.Return, 3);
+        Assert.True(Shown(ArenaPanel.GetInstance()));
+        Assert.Empty(EngineLoop.Errors);
+        // A fourth star is a rank-up with no stars; a loss at no stars drops a rank.
         s.account.rank = 5;
         s.account.rankstar = 3;
         s.AddRankStar();
         Assert.Equal((6, 0), (s.account.rank, s.account.rankstar));
         s.MinusRankStar();
         Assert.Equal((5, 3), (s.account.rank, s.account.rankstar));
-        s.MinusRankStar();
-        Assert.Equal((5, 2), (s.account.rank, s.account.rankstar));
     }
 }

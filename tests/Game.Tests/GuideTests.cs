@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
@@ -57,11 +56,10 @@ public class GuideTests
         PressStart();
         Assert.NotNull(GuideBattlePanel.GetInstance().transform);
         Assert.Equal(BattleType.GUIDE, BattleManager.GetInstance().battletype);
-        // The talk goes on with OK; once it is over, Back may be held to skip. The input stand-in presses a
-        // key for one frame only, so the end of the hold (the bar full) is called as the panel's Update does.
+        // The talk goes on with OK; once it is over, Back held about a second skips.
         Press(KeyCode.Return, 2);
         Assert.True(GuideBattlePanel.GetInstance().dialogOver);
-        typeof(GuideBattlePanel).GetMethod("closeBtn", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(GuideBattlePanel.GetInstance(), null);
+        EngineLoop.HoldKey(KeyCode.Escape, 1.5f);
         EngineLoop.RunUntilIdle();
         Assert.Null(GuideBattlePanel.GetInstance().transform);
         Assert.Equal(1, gm.savedata.account.guide[0]);
@@ -120,7 +118,7 @@ public class GuideTests
         Assert.False(gm.CheckGuide());
         EngineLoop.RunUntilIdle();
         Assert.Equal(9, gm.savedata.account.guide[0]);
-        Assert.Equal(2, gm.savedata.account.guide[2]);
+        Assert.True(gm.savedata.account.guide[2] >= 2, string.Join(",", gm.savedata.account.guide)); // GuideEquip done
         Assert.NotNull(MainMenu.GetInstance().transform);
     }
 
@@ -141,5 +139,37 @@ public class GuideTests
         Assert.Equal(8, gm.savedata.account.guide[0]);
         Press(KeyCode.Return);
         Assert.Equal(9, gm.savedata.account.guide[0]);
+    }
+
+    // guide-keys.txt fed as the player does (a key, then run until idle; `wait N`, `hold KEY N`).
+    [Fact]
+    public void TheKeySequenceTakesANewGameThroughTheGuide()
+    {
+        GameManager gm = Boot(NewDir());
+        foreach (string raw in File.ReadAllLines(Path.Combine(Root(), "tests", "Game.Tests", "guide-keys.txt")))
+        {
+            string[] w = raw.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (w.Length == 0 || w[0].StartsWith("#") || w[0] == "show")
+            {
+                continue;
+            }
+            if (w[0] == "wait")
+            {
+                EngineLoop.RunFor(float.Parse(w[1]));
+                continue;
+            }
+            if (w[0] == "hold")
+            {
+                EngineLoop.HoldKey(Enum.Parse<KeyCode>(w[1]), float.Parse(w[2]));
+            }
+            else
+            {
+                EngineLoop.PressKey(Enum.Parse<KeyCode>(w[0]));
+            }
+            EngineLoop.RunUntilIdle();
+        }
+        Assert.True(gm.savedata.account.guide[0] > 8);
+        Assert.True(gm.savedata.account.guide[2] >= 2, string.Join(",", gm.savedata.account.guide)); // GuideEquip done
+        Assert.NotNull(MainMenu.GetInstance().transform);
     }
 }

@@ -107,14 +107,13 @@ public class LocalDataTests
         LocalData d = Load();
         for (int n = 0; n < 30; n++)
         {
-            // Level 1: coin "100-150" and reward2 "Arms piece, quality B, 1-2" (only equipment 1 fits).
+            // Level 1: no coin, reward2 "Arms piece, quality B, 1-2" (only equipment 1 fits): one reward, as
+            // Guide02 expects (it resumes when the single reward show closes).
             List<Reward> r = d.GetLevelReward(1);
-            Assert.Equal(2, r.Count);
-            Assert.Equal(RewardType.Coin, r[0].type);
-            Assert.InRange(r[0].count, 100, 150);
-            Assert.Equal(RewardType.EquipPiece, r[1].type);
-            Assert.Equal(1, r[1].id);
-            Assert.InRange(r[1].count, 1, 2);
+            Assert.Single(r);
+            Assert.Equal(RewardType.EquipPiece, r[0].type);
+            Assert.Equal(1, r[0].id);
+            Assert.InRange(r[0].count, 1, 2);
         }
         List<Reward> l14 = d.GetLevelReward(14);
         Assert.Equal(RewardType.Hero, l14[1].type);
