@@ -1,5 +1,8 @@
+using System.Diagnostics;
+using System.Text.RegularExpressions;
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
@@ -26,6 +29,17 @@ public class GuideTests
     {
         Environment.SetEnvironmentVariable("GSDK_INTERNAL", "1");
         EngineLoop.Reset();
+        // a new process: the panels' singletons (plain objects, which Reset leaves) start empty
+        foreach (Type t in typeof(GPanelBase).Assembly.GetTypes())
+        {
+            FieldInfo f = t.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+            if (f != null && !typeof(UnityEngine.Object).IsAssignableFrom(t) && !t.ContainsGenericParameters) f.SetValue(null, null);
+        }
+        UIControlG.controlList.Clear();
+        UIControlG.NowShowControlUITV = null;
+        UIControlG.CanResponseKeyControlUITV = true;
+        typeof(GSDKpay).GetField("inited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        GSDKpay.IsInternalNetwork = false;
         EngineLoop.ProjectRoot = Root();
         EngineLoop.PersistentDataPath = dir;
         Player.Start(false);
@@ -141,35 +155,38 @@ public class GuideTests
         Assert.Equal(9, gm.savedata.account.guide[0]);
     }
 
-    // guide-keys.txt fed as the player does (a key, then run until idle; `wait N`, `hold KEY N`).
+    // guide-keys.txt typed into the player itself (its own process, as a person runs it): a new game ends at the
+    // main menu, which has the remote's focus, with every tutorial step done and saved.
     [Fact]
     public void TheKeySequenceTakesANewGameThroughTheGuide()
     {
-        GameManager gm = Boot(NewDir());
-        foreach (string raw in File.ReadAllLines(Path.Combine(Root(), "tests", "Game.Tests", "guide-keys.txt")))
+        string dir = NewDir();
+        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
         {
-            string[] w = raw.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (w.Length == 0 || w[0].StartsWith("#") || w[0] == "show")
-            {
-                continue;
-            }
-            if (w[0] == "wait")
-            {
-                EngineLoop.RunFor(float.Parse(w[1]));
-                continue;
-            }
-            if (w[0] == "hold")
-            {
-                EngineLoop.HoldKey(Enum.Parse<KeyCode>(w[1]), float.Parse(w[2]));
-            }
-            else
-            {
-                EngineLoop.PressKey(Enum.Parse<KeyCode>(w[0]));
-            }
-            EngineLoop.RunUntilIdle();
-        }
-        Assert.True(gm.savedata.account.guide[0] > 8);
-        Assert.True(gm.savedata.account.guide[2] >= 2, string.Join(",", gm.savedata.account.guide)); // GuideEquip done
-        Assert.NotNull(MainMenu.GetInstance().transform);
+            WorkingDirectory = Root(),
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+        };
+        start.Environment["GSDK_INTERNAL"] = "1";
+        start.Environment["GAME_DATA_DIR"] = dir;
+        start.Environment["GAME_LOG"] = "0";
+        using Process player = Process.Start(start);
+        player.StandardInput.Write(File.ReadAllText(Path.Combine(Root(), "tests", "Game.Tests", "guide-keys.txt")));
+        player.StandardInput.WriteLine("show");
+        player.StandardInput.Close();
+        string screen = player.StandardOutput.ReadToEnd();
+        Assert.True(player.WaitForExit(300000));
+        // The last screen's main menu, up to the next panel, holds the focused button (marked *).
+        string menu = screen.Substring(screen.LastIndexOf("  MainMenu component", StringComparison.Ordinal));
+        Match next = Regex.Match(menu.Substring(2), "\n  [^ ]");
+        Assert.Contains("*", next.Success ? menu.Substring(0, next.Index + 2) : menu);
+
+        string save = File.ReadAllText(Path.Combine(dir, "playerprefs.txt"));
+        int[] guide = Array.ConvertAll(Regex.Match(save, "\"Guide\":\"([0-9,]+)\"").Groups[1].Value.Split(','), int.Parse);
+        string g = string.Join(",", guide);
+        Assert.True(guide[0] > 8, g);
+        Assert.True(guide[1] >= 1, g); // GuideArena done
+        Assert.True(guide[2] >= 2, g); // GuideEquip done
+        Assert.True(guide[3] >= 2, g); // GuideStage done
     }
 }

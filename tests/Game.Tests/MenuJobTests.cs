@@ -164,7 +164,8 @@ public class MenuJobTests
     static void Sweep(GameManager gm)
     {
         gm.savedata.UpdateLevelSave(1, 3);
-        ChooseLevelPanel.GetInstance().RefreshWithLevelID(1, true);
+        gm.savedata.UpdateLevelSave(2, 3);
+        ChooseLevelPanel.GetInstance().RefreshWithLevelID(2, true);
         EngineLoop.RunUntilIdle();
         Click((FairyGUI.GObject)typeof(LevelDetailPanel).GetField("MopUpBtn", Any).GetValue(LevelDetailPanel.GetInstance()));
         EngineLoop.RunFor(3);
@@ -189,7 +190,7 @@ public class MenuJobTests
         int coin = gm.savedata.account.coin;
         Sweep(gm);
         Assert.Equal(0, gm.savedata.account.freemopupcount);
-        Assert.Equal(5, gm.savedata.levelsaves.Find(l => l.id == 1).challengeTimes);
+        Assert.Equal(5, gm.savedata.levelsaves.Find(l => l.id == 2).challengeTimes);
         Assert.True(gm.savedata.account.coin > coin);
         Assert.True(MopUpPanel.GetInstance().gcom.visible);
     }

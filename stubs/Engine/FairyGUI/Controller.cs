@@ -1,8 +1,9 @@
 // Stand-in for FairyGUI's Controller and Transition: the UI library is not on these machines.
 // A controller keeps its pages and selection and fires onChanged when selectedIndex/selectedPage change.
 // A transition animates nothing; it only takes time: Play starts it and it completes on a later frame
-// (driven by UnityEngine.EngineLoop.OnFrame, never inside Play), then runs its callback. While one plays,
-// EngineLoop.BusySources reports busy, so RunUntilIdle waits for it.
+// (driven by UnityEngine.EngineLoop.OnFrame, never inside Play), then runs its callback. One whose last
+// keyframe fades its owner out (view: "fadeout") shows the owner when played and leaves it at alpha 0.
+// While one plays, EngineLoop.BusySources reports busy, so RunUntilIdle waits for it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -57,6 +58,7 @@ namespace FairyGUI
         public float duration = 0.3f;  // seconds of one play (view file: "transition <name> [seconds]")
         public float timeScale = 1;
         public bool reversed;
+        public bool fadeout;  // ends with the owner at alpha 0 (view file: "transition <name> <seconds> fadeout")
         float _elapsed, _total;
         bool _fresh;  // started this frame: starts counting on the next one
         int _times;
@@ -81,6 +83,7 @@ namespace FairyGUI
             _total = delay + duration * Math.Max(times, 1);
             _onComplete = onComplete;
             reversed = reverse;
+            if (fadeout && owner != null) owner.alpha = 1;
             active.Add(this);
             EngineLoop.OnFrame -= tick;
             EngineLoop.OnFrame += tick;
@@ -92,6 +95,7 @@ namespace FairyGUI
         public void Stop(bool setToComplete, bool processCallback)
         {
             if (!active.Remove(this)) return;
+            if (fadeout && setToComplete && owner != null) owner.alpha = 0;
             PlayCompleteCallback cb = _onComplete;
             _onComplete = null;
             if (processCallback) cb?.Invoke();

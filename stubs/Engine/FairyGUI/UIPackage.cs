@@ -21,7 +21,8 @@
 //       layout=row                  list: items left to right (default top to bottom)
 //       scroll                      component: it has a scrollPane
 //   controller <name> <N>|<page0,page1,...> [sel=<index>]     pages by count (named 0..N-1) or by name
-//   transition <name> [seconds]     default 0.3 s; Play completes on a later frame
+//   transition <name> [seconds] [fadeout]   default 0.3 s; Play completes on a later frame; fadeout: its
+//                                   end leaves the component at alpha 0 (not drawn), a play starts from alpha 1
 //
 // Example:
 //   component StartPanel
@@ -148,7 +149,7 @@ namespace FairyGUI
                 com.controllers.Add(ctl);
             }
             foreach (string[] t in def.transitions)
-                com.transitions.Add(new Transition { name = t[0], owner = com, duration = t.Length > 1 ? Num(t[1]) : 0.3f });
+                com.transitions.Add(new Transition { name = t[0], owner = com, duration = t.Length > 1 ? Num(t[1]) : 0.3f, fadeout = Array.IndexOf(t, "fadeout") > 0 });
             var groups = new List<(GObject, string)>();
             foreach (ChildDef cd in def.children)
             {

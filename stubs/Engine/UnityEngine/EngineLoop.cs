@@ -122,13 +122,16 @@ namespace UnityEngine
             for (int i = 0, n = (int)Math.Ceiling(seconds / FrameStep - 1e-4); i < n; i++) Frame();
         }
 
-        // Runs at least a few frames, then until nothing reports busy; false when maxSeconds ran out first.
+        // Runs until nothing has reported busy for IdleFrames frames (a person's beat between two presses of the
+        // remote, in which Time.realtimeSinceStartup moves on as it would on a device); false when maxSeconds ran out.
+        public const int IdleFrames = 9;
         public static bool RunUntilIdle(float maxSeconds = 30f)
         {
-            for (int i = 0; i < 3; i++) Frame();
-            for (float t = 3 * FrameStep; t < maxSeconds; t += FrameStep)
+            int idle = 0;
+            for (float t = 0; t < maxSeconds; t += FrameStep)
             {
-                if (!Busy()) return true;
+                idle = Busy() ? 0 : idle + 1;
+                if (idle > IdleFrames) return true;
                 Frame();
             }
             return !Busy();
