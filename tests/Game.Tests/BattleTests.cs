@@ -1,8 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -11,41 +8,19 @@ using Xunit;
 [Collection("engine")]
 public class BattleTests
 {
-    static string Root([CallerFilePath] string file = "")
-    {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
-    }
-
     // The main menu, with the player's team: hero id -> level, in team slots 1.. in order.
     static GameManager Menu(params (int id, int lv)[] team)
     {
-        string dir = Path.Combine(Path.GetTempPath(), "battle-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        Environment.SetEnvironmentVariable("GSDK_INTERNAL", "1");
-        EngineLoop.Reset();
-        // a new process: the singletons (plain objects, which Reset leaves) start empty
-        foreach (Type t in typeof(GPanelBase).Assembly.GetTypes())
+        return TestGame.Menu(s =>
         {
-            FieldInfo f = t.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
-            if (f != null && !typeof(UnityEngine.Object).IsAssignableFrom(t) && !t.ContainsGenericParameters) f.SetValue(null, null);
-        }
-        EngineLoop.ProjectRoot = Root();
-        EngineLoop.PersistentDataPath = dir;
-        Player.Start(false);
-        EngineLoop.RunUntilIdle();
-        GameManager gm = GameManager.GetInstance();
-        SaveData s = gm.savedata;
-        for (int i = 0; i < s.account.guide.Count; i++) s.account.guide[i] = 9;
-        for (int i = 0; i < 9; i++) s.account.teamlist[i] = 0;
-        for (int i = 0; i < team.Length; i++)
-        {
-            s.GetHeroByID(team[i].id, 1);
-            s.UpToLvHeroSave(team[i].id, team[i].lv);
-            s.account.teamlist[i] = team[i].id;
-        }
-        Key(KeyCode.Return);
-        Assert.True(MainMenu.GetInstance().gcom.visible, string.Join("\n", EngineLoop.Errors));
-        return gm;
+            for (int i = 0; i < 9; i++) s.account.teamlist[i] = 0;
+            for (int i = 0; i < team.Length; i++)
+            {
+                s.GetHeroByID(team[i].id, 1);
+                s.UpToLvHeroSave(team[i].id, team[i].lv);
+                s.account.teamlist[i] = team[i].id;
+            }
+        });
     }
 
     // A key press as the player makes it; panels take keys a moment after they open.

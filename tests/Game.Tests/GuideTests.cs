@@ -2,8 +2,6 @@ using System.Diagnostics;
 using System.Text.RegularExpressions;
 using System;
 using System.IO;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -12,41 +10,6 @@ using Xunit;
 [Collection("engine")]
 public class GuideTests
 {
-    static string Root([CallerFilePath] string file = "")
-    {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
-    }
-
-    static string NewDir()
-    {
-        string dir = Path.Combine(Path.GetTempPath(), "guide-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        return dir;
-    }
-
-    // Opens the game on dir (a restart when dir holds a save); the start panel is up.
-    static GameManager Boot(string dir)
-    {
-        Environment.SetEnvironmentVariable("GSDK_INTERNAL", "1");
-        EngineLoop.Reset();
-        // a new process: the panels' singletons (plain objects, which Reset leaves) start empty
-        foreach (Type t in typeof(GPanelBase).Assembly.GetTypes())
-        {
-            FieldInfo f = t.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
-            if (f != null && !typeof(UnityEngine.Object).IsAssignableFrom(t) && !t.ContainsGenericParameters) f.SetValue(null, null);
-        }
-        UIControlG.controlList.Clear();
-        UIControlG.NowShowControlUITV = null;
-        UIControlG.CanResponseKeyControlUITV = true;
-        typeof(GSDKpay).GetField("inited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        GSDKpay.IsInternalNetwork = false;
-        EngineLoop.ProjectRoot = Root();
-        EngineLoop.PersistentDataPath = dir;
-        Player.Start(false);
-        EngineLoop.RunUntilIdle();
-        return GameManager.GetInstance();
-    }
-
     static void Press(KeyCode k, int times = 1)
     {
         for (int i = 0; i < times; i++)
@@ -65,7 +28,7 @@ public class GuideTests
     [Fact]
     public void NewGameOpensTheGuideBattleAndItsSkipGoesToGuide01()
     {
-        GameManager gm = Boot(NewDir());
+        GameManager gm = TestGame.Open(TestGame.NewDir());
         Assert.Equal(0, gm.savedata.account.guide[0]);
         PressStart();
         Assert.NotNull(GuideBattlePanel.GetInstance().transform);
@@ -83,7 +46,7 @@ public class GuideTests
     [Fact]
     public void TheGuideBattlePlayedThroughWithOkReachesGuide01()
     {
-        GameManager gm = Boot(NewDir());
+        GameManager gm = TestGame.Open(TestGame.NewDir());
         PressStart();
         for (int i = 0; i < 20 && GuideBattlePanel.GetInstance().transform != null; i++)
         {
@@ -100,10 +63,10 @@ public class GuideTests
     [InlineData(4)]
     public void ASavedStepResumesThatStepAfterARestart(int step)
     {
-        string dir = NewDir();
-        GameManager gm = Boot(dir);
+        string dir = TestGame.NewDir();
+        GameManager gm = TestGame.Open(dir);
         gm.savedata.SetGuide(step, 0, 0, 0);
-        gm = Boot(dir);
+        gm = TestGame.Open(dir);
         Assert.Equal(step, gm.savedata.account.guide[0]);
         PressStart();
         Assert.NotNull(MainMenu.GetInstance().transform);
@@ -114,10 +77,10 @@ public class GuideTests
     [Fact]
     public void AFinishedGuideRestartsAtTheMainMenu()
     {
-        string dir = NewDir();
-        GameManager gm = Boot(dir);
+        string dir = TestGame.NewDir();
+        GameManager gm = TestGame.Open(dir);
         gm.savedata.SetGuide(9, 1, 2, 2);
-        gm = Boot(dir);
+        gm = TestGame.Open(dir);
         PressStart();
         Assert.False(gm.CheckGuide());
         Assert.NotNull(MainMenu.GetInstance().transform);
@@ -127,7 +90,7 @@ public class GuideTests
     [Fact]
     public void SkipguideFinishesTheMainStepsAndOpensTheMainMenu()
     {
-        GameManager gm = Boot(NewDir());
+        GameManager gm = TestGame.Open(TestGame.NewDir());
         gm.skipguide = true;
         Assert.False(gm.CheckGuide());
         EngineLoop.RunUntilIdle();
@@ -139,7 +102,7 @@ public class GuideTests
     [Fact]
     public void WithoutItempayTheDicUnlockSkipsShopAndGift()
     {
-        GameManager gm = Boot(NewDir());
+        GameManager gm = TestGame.Open(TestGame.NewDir());
         gm.itempay = false;
         gm.savedata.SetGuide(5, 0, 0, 0);
         Assert.True(gm.CheckGuide());
@@ -160,10 +123,10 @@ public class GuideTests
     [Fact]
     public void TheKeySequenceTakesANewGameThroughTheGuide()
     {
-        string dir = NewDir();
+        string dir = TestGame.NewDir();
         var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
         {
-            WorkingDirectory = Root(),
+            WorkingDirectory = TestGame.Root(),
             RedirectStandardInput = true,
             RedirectStandardOutput = true,
         };
@@ -171,7 +134,7 @@ public class GuideTests
         start.Environment["GAME_DATA_DIR"] = dir;
         start.Environment["GAME_LOG"] = "0";
         using Process player = Process.Start(start);
-        player.StandardInput.Write(File.ReadAllText(Path.Combine(Root(), "tests", "Game.Tests", "guide-keys.txt")));
+        player.StandardInput.Write(File.ReadAllText(Path.Combine(TestGame.Root(), "tests", "Game.Tests", "guide-keys.txt")));
         player.StandardInput.WriteLine("show");
         player.StandardInput.Close();
         string screen = player.StandardOutput.ReadToEnd();

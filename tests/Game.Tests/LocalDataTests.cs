@@ -1,36 +1,15 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
 // LocalData.Init on the shipped Assets/StreamingAssets/hylmdata.db (made from hylmdata.sql) and the lookups the jobs rest on.
 public class LocalDataTests
 {
-    static string Root([CallerFilePath] string file = "")
-    {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
-    }
-
-    // Loads the shipped data and makes it GameManager's (the lookups read GameManager.GetInstance().localdata);
-    // GameManager is made without Awake so that only the data is involved.
-    static LocalData Load()
-    {
-        EngineLoop.Reset();
-        EngineLoop.ProjectRoot = Root();
-        LocalData data = new LocalData();
-        data.Init("hylmdata.db");
-        GameManager gm = (GameManager)RuntimeHelpers.GetUninitializedObject(typeof(GameManager));
-        gm.localdata = data;
-        typeof(GameManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, gm);
-        return data;
-    }
-
     [Fact]
     public void InitFillsEveryList()
     {
-        LocalData d = Load();
+        LocalData d = TestGame.Open(TestGame.NewDir()).localdata;
         Assert.Equal(9, d.herolist.Count);
         Assert.Equal(16, d.monsterlist.Count);
         Assert.Equal(9, d.equiplist.Count);
@@ -84,7 +63,7 @@ public class LocalDataTests
     [Fact]
     public void MapsChaptersAndLevelsLineUp()
     {
-        LocalData d = Load();
+        LocalData d = TestGame.Open(TestGame.NewDir()).localdata;
         ChapterInfo c1 = d.GetChapterInfo(1);
         Assert.Equal(new List<int> { 1, 2, 3, 4 }, c1.LevelIds);
         Assert.DoesNotContain(null, c1.LevelList);
@@ -104,7 +83,7 @@ public class LocalDataTests
     [Fact]
     public void RewardsComeFromTheRowsRanges()
     {
-        LocalData d = Load();
+        LocalData d = TestGame.Open(TestGame.NewDir()).localdata;
         for (int n = 0; n < 30; n++)
         {
             // Level 1: no coin, reward2 "Arms piece, quality B, 1-2" (only equipment 1 fits): one reward, as
@@ -130,7 +109,7 @@ public class LocalDataTests
     [Fact]
     public void TrainingTimesAndPrices()
     {
-        LocalData d = Load();
+        LocalData d = TestGame.Open(TestGame.NewDir()).localdata;
         // HeroUpdate row n: Time 2n minutes, QuickPrice n.
         Assert.Equal(6f, d.GetHeroUpdateTime(1, 3));
         Assert.Equal(9900f, d.GetHeroUpdateTime(1, 100));
@@ -142,7 +121,7 @@ public class LocalDataTests
     [Fact]
     public void TextsDictionaryDialogAndNames()
     {
-        LocalData d = Load();
+        LocalData d = TestGame.Open(TestGame.NewDir()).localdata;
         Assert.Equal("近战", d.GetDicInfoByHeroID(1).attackType);
         Assert.Equal("他要阻止龙之灾难。", d.GetDicInfoByHeroID(8).story3);
 

@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -12,39 +10,7 @@ using Xunit;
 [Collection("engine")]
 public class MenuJobTests
 {
-    static string Root([CallerFilePath] string file = "")
-    {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
-    }
-
     const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
-
-    // The game opened and started from the start panel with every guide slot done: the main menu is up.
-    static GameManager Menu()
-    {
-        string dir = Path.Combine(Path.GetTempPath(), "menu-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        Environment.SetEnvironmentVariable("GSDK_INTERNAL", "1");
-        EngineLoop.Reset();
-        // a new process: the panels' singletons (plain objects, which Reset leaves) start empty
-        foreach (Type t in typeof(GPanelBase).Assembly.GetTypes())
-        {
-            FieldInfo f = t.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
-            if (f != null && !typeof(UnityEngine.Object).IsAssignableFrom(t) && !t.ContainsGenericParameters) f.SetValue(null, null);
-        }
-        EngineLoop.ProjectRoot = Root();
-        EngineLoop.PersistentDataPath = dir;
-        Player.Start(false);
-        EngineLoop.RunUntilIdle();
-        GameManager gm = GameManager.GetInstance();
-        for (int i = 0; i < gm.savedata.account.guide.Count; i++)
-            gm.savedata.account.guide[i] = 9;
-        EngineLoop.PressKey(KeyCode.Return);
-        EngineLoop.RunUntilIdle();
-        Assert.True(MainMenu.GetInstance().gcom != null && MainMenu.GetInstance().gcom.visible, string.Join("\n", EngineLoop.Errors));
-        EngineLoop.Errors.Clear();
-        return gm;
-    }
 
     static FairyGUI.GObject Child(GPanelBase panel, string name)
     {
@@ -60,7 +26,7 @@ public class MenuJobTests
     [Fact]
     public void ASummonForCoinsAddsAHeroAndTakesThePrice()
     {
-        GameManager gm = Menu();
+        GameManager gm = TestGame.Menu();
         gm.savedata.AddCoin(20000);
         int coin = gm.savedata.account.coin;
         Click(MainMenu.GetInstance().pubbtn);
@@ -74,7 +40,7 @@ public class MenuJobTests
     [Fact]
     public void ASummonWithoutDiamondsIsRefusedAndOffersTheShop()
     {
-        GameManager gm = Menu();
+        GameManager gm = TestGame.Menu();
         gm.savedata.AddDiamond(-gm.savedata.account.diamond);
         int heroes = gm.savedata.herolist.Count;
         Click(MainMenu.GetInstance().pubbtn);
@@ -86,7 +52,7 @@ public class MenuJobTests
     [Fact]
     public void TenEquipmentForDiamondsGiveItemsAndPiecesThatCompose()
     {
-        GameManager gm = Menu();
+        GameManager gm = TestGame.Menu();
         foreach (EquipInfo e in gm.localdata.equiplist) gm.savedata.AddEquipPiece(e.id, e.needpiece - 1);
         gm.savedata.AddDiamond(100);
         int diamond = gm.savedata.account.diamond;
@@ -107,7 +73,7 @@ public class MenuJobTests
     [Fact]
     public void WearingAnItemRaisesTheHeroAttack()
     {
-        GameManager gm = Menu();
+        GameManager gm = TestGame.Menu();
         gm.savedata.AddEquipById(1, 1);
         int att = gm.GetHeroAttribute(1).att;
         Click(MainMenu.GetInstance().herobtn);
@@ -121,7 +87,7 @@ public class MenuJobTests
     [Fact]
     public void AFinishedTrainingRaisesTheLevel()
     {
-        GameManager gm = Menu();
+        GameManager gm = TestGame.Menu();
         Click(MainMenu.GetInstance().trainbtn);
         TrainPanel.GetInstance().posList[0].Unlock();
         EngineLoop.RunUntilIdle();
@@ -149,7 +115,7 @@ public class MenuJobTests
     [Fact]
     public void AChapterBoxGivesItsRewardOnce()
     {
-        GameManager gm = Menu();
+        GameManager gm = TestGame.Menu();
         ChapterSave chapter = gm.savedata.mapscenesaves[0].chaptersavelist[0];
         foreach (LevelSave l in chapter.levelsavelist) gm.savedata.UpdateLevelSave(l.id, 1);
         int coin = gm.savedata.account.coin;
@@ -174,7 +140,7 @@ public class MenuJobTests
     [Fact]
     public void TheSweepIsRefusedWithoutAFreeCountOrAPayment()
     {
-        GameManager gm = Menu();
+        GameManager gm = TestGame.Menu();
         gm.savedata.SetFreeMopUpCount(0);
         int power = gm.savedata.account.power;
         Sweep(gm);
@@ -185,7 +151,7 @@ public class MenuJobTests
     [Fact]
     public void AFreeSweepRunsTheLevelFiveTimes()
     {
-        GameManager gm = Menu();
+        GameManager gm = TestGame.Menu();
         gm.savedata.SetFreeMopUpCount(1);
         int coin = gm.savedata.account.coin;
         Sweep(gm);
@@ -198,7 +164,7 @@ public class MenuJobTests
     [Fact]
     public void StaminaRecoversOverTime()
     {
-        GameManager gm = Menu();
+        GameManager gm = TestGame.Menu();
         gm.savedata.UsePower(50);
         int power = gm.savedata.account.power;
         EngineLoop.RunFor(1);
@@ -210,7 +176,7 @@ public class MenuJobTests
     [Fact]
     public void AnOfferOpensAndSellsAHeroForDiamonds()
     {
-        GameManager gm = Menu();
+        GameManager gm = TestGame.Menu();
         gm.savedata.AddDiamond(200);
         for (int i = 0; i < 3; i++) gm.savedata.AddClickSendBtnCount();
         int heroes = gm.savedata.herolist.Count;
@@ -224,7 +190,7 @@ public class MenuJobTests
     [Fact]
     public void TheEncyclopediaListsTheHeroesOfTheData()
     {
-        GameManager gm = Menu();
+        GameManager gm = TestGame.Menu();
         Click(MainMenu.GetInstance().dicbtn);
         FairyGUI.GComponent list = DicPanel.GetInstance().gcom.GetChild("dicContent").asCom.GetChild("HeroList").asCom.GetChild("HeroList").asCom;
         Assert.Equal(gm.localdata.herolist.Count, list.numChildren);
@@ -235,7 +201,7 @@ public class MenuJobTests
     [Fact]
     public void SettingsAndTheLogOpen()
     {
-        GameManager gm = Menu();
+        GameManager gm = TestGame.Menu();
         gm.savedata.AddPayCount(1);
         Click(MainMenu.GetInstance().settingbtn);
         Assert.True(SettingPanel.GetInstance().gcom.visible);

@@ -1,10 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Runtime.CompilerServices;
 using CyvaTec.Games.Entity;
 using GameServer;
 using LitJson;
@@ -16,11 +13,6 @@ using Xunit;
 [Collection("engine")]
 public class OnlineTests
 {
-    static string Root([CallerFilePath] string file = "")
-    {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
-    }
-
     // Runs frames until done() or 20 s of real time (replies come from sockets, so real time must pass).
     static void RunUntil(Func<bool> done)
     {
@@ -40,11 +32,9 @@ public class OnlineTests
         {
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + server.HttpPort);
             Environment.SetEnvironmentVariable("GSDK_INTERNAL", "0");
-            string dir = Path.Combine(Path.GetTempPath(), "online-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
             EngineLoop.Reset();
-            EngineLoop.ProjectRoot = Root();
-            EngineLoop.PersistentDataPath = dir;
+            EngineLoop.ProjectRoot = TestGame.Root();
+            EngineLoop.PersistentDataPath = TestGame.NewDir();
             Player.Start(false);
             EngineLoop.RunUntilIdle();
             GameManager gm = GameManager.GetInstance();

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using GSDKUnityLib;
@@ -13,17 +12,12 @@ using Xunit;
 [Collection("engine")]
 public class PayTests
 {
-    static string Root([CallerFilePath] string file = "")
-    {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
-    }
-
     // A new save on the shipped data, GameManager without Awake, and the SDK set up as the store build does.
     static SaveData NewGame()
     {
         EngineLoop.Reset();
-        EngineLoop.ProjectRoot = Root();
-        EngineLoop.PersistentDataPath = Directory.CreateTempSubdirectory("paytests").FullName;
+        EngineLoop.ProjectRoot = TestGame.Root();
+        EngineLoop.PersistentDataPath = TestGame.NewDir();
         GameManager gm = (GameManager)RuntimeHelpers.GetUninitializedObject(typeof(GameManager));
         gm.gamenettype = GameNetType.LOCAL;
         gm.localdata = new LocalData();

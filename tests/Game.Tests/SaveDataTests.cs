@@ -1,49 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using LitJson;
-using UnityEngine;
 using Xunit;
 
 // SaveData (src/SaveData.cs) on the shipped data, through the calls the game makes on it.
 public class SaveDataTests
 {
-    static string Root([CallerFilePath] string file = "")
-    {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
-    }
-
     const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
-
-    // A GameManager without Awake holding the shipped data and its Inspector values; the save is
-    // initialised as Awake does. restart keeps the persistent folder (a second run of the game).
-    static GameManager Start(string dir, bool newGame)
-    {
-        EngineLoop.Reset();
-        EngineLoop.ProjectRoot = Root();
-        EngineLoop.PersistentDataPath = dir;
-        GameManager gm = (GameManager)RuntimeHelpers.GetUninitializedObject(typeof(GameManager));
-        gm.MaxPower = 150;
-        gm.HeroMaxLevel = 100;
-        gm.powerOnce = 5;
-        typeof(GameManager).GetField("recoverPowerSpace", Any).SetValue(gm, 4);
-        typeof(GameManager).GetField("recoverPowerCount", Any).SetValue(gm, 1);
-        typeof(GameManager).GetField("_instance", Any).SetValue(null, gm);
-        gm.localdata = new LocalData();
-        gm.localdata.Init("hylmdata.db");
-        gm.savedata = new SaveData();
-        gm.savedata.Init(newGame);
-        return gm;
-    }
-
-    static string NewDir()
-    {
-        string dir = Path.Combine(Path.GetTempPath(), "savedata-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        return dir;
-    }
 
     static void PowerUpdate(GameManager gm)
     {
@@ -53,7 +17,7 @@ public class SaveDataTests
     [Fact]
     public void NewGameHasEverythingTheScreensOpen()
     {
-        SaveData s = Start(NewDir(), true).savedata;
+        SaveData s = TestGame.Open(TestGame.NewDir()).savedata;
         Assert.Equal(5, s.account.guide.Count);
         Assert.Equal(9, s.account.teamlist.Count);
         Assert.Equal("0", s.account.uid);
@@ -76,7 +40,7 @@ public class SaveDataTests
     [Fact]
     public void PowerRecoversEveryFourMinutesAndStopsAtTheCap()
     {
-        GameManager gm = Start(NewDir(), true);
+        GameManager gm = TestGame.Open(TestGame.NewDir());
         SaveData s = gm.savedata;
         s.UsePower(50);
         PowerUpdate(gm); // below the cap with no start recorded: the start is set, nothing granted
@@ -101,7 +65,7 @@ public class SaveDataTests
     [Fact]
     public void HeroCopiesRaiseStepsUpToFiveAndPiecesCompose()
     {
-        GameManager gm = Start(NewDir(), true);
+        GameManager gm = TestGame.Open(TestGame.NewDir());
         SaveData s = gm.savedata;
         gm.ToGetReward(new List<Reward> { new Reward(RewardType.Hero, 2, 1) });
         Assert.Equal(1, s.GetHeroSave(2).step);
@@ -122,7 +86,7 @@ public class SaveDataTests
     [Fact]
     public void WonLevelsMoveTheFrontierAndFillChapterBoxes()
     {
-        SaveData s = Start(NewDir(), true).savedata;
+        SaveData s = TestGame.Open(TestGame.NewDir()).savedata;
         LocalData d = GameManager.GetInstance().localdata;
         ChapterInfo chapter = d.mapscenes[0].ChapterList[0];
         int first = s.NewLevelID;
@@ -149,8 +113,8 @@ public class SaveDataTests
     [Fact]
     public void SaveSurvivesARestartAndBadSavesAreRejected()
     {
-        string dir = NewDir();
-        GameManager gm = Start(dir, true);
+        string dir = TestGame.NewDir();
+        GameManager gm = TestGame.Open(dir);
         gm.savedata.AddCoin(1234);
         gm.savedata.GetHeroByID(3, 2);
         gm.savedata.UpdateLevelSave(1, 2);
@@ -159,7 +123,7 @@ public class SaveDataTests
         gm.savedata.SetTrainHero(1, 3, 5, 1);
         string all = gm.savedata.GetAllSaveData();
 
-        SaveData s = Start(dir, false).savedata;
+        SaveData s = TestGame.Open(dir).savedata;
         Assert.Equal(1234, s.account.coin);
         Assert.Equal(2, s.GetHeroSave(3).step);
         Assert.Equal(2, s.NewLevelID);
@@ -180,6 +144,9 @@ public class SaveDataTests
         Assert.Equal(1234, s.account.coin);
         Assert.Equal("device-uid", s.account.uid);
 
-        Assert.Equal(0, Start(dir, true).savedata.account.coin); // newGame starts over
+        // newGame is an Inspector value Awake reads before a test could set it: its save is made as Awake makes it.
+        SaveData fresh = new SaveData();
+        fresh.Init(true);
+        Assert.Equal(0, fresh.account.coin); // newGame starts over
     }
 }

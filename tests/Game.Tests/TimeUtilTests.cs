@@ -1,17 +1,10 @@
 using System;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
 // The game's clock (TimeUtil) and the currency rule of GameManager.IsMoneyEnough (MoneyType).
 public class TimeUtilTests
 {
-    static string Root([CallerFilePath] string file = "")
-    {
-        return System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(file), "..", ".."));
-    }
-
     [Fact]
     public void BeforeLoginTheClockIsTheMachines()
     {
@@ -50,13 +43,7 @@ public class TimeUtilTests
     [Fact]
     public void IsMoneyEnoughSpendsDiamondsForZuanshiAndCoinsForOne()
     {
-        EngineLoop.Reset();
-        EngineLoop.ProjectRoot = Root();
-        GameManager gm = (GameManager)RuntimeHelpers.GetUninitializedObject(typeof(GameManager));
-        typeof(GameManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, gm);
-        gm.localdata = new LocalData();
-        gm.localdata.Init("hylmdata.db");
-        gm.savedata = new SaveData();
+        GameManager gm = TestGame.Open(TestGame.NewDir());
         gm.savedata.account.diamond = 300;
         gm.savedata.account.coin = 500;
 

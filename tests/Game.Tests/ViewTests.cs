@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using FairyGUI;
 using UnityEngine;
 using Xunit;
@@ -13,31 +12,6 @@ using Xunit;
 [Collection("engine")]
 public class ViewTests
 {
-    static string Root([CallerFilePath] string file = "")
-    {
-        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
-    }
-
-    // The game started offline on a temp save folder with the tutorial done: the main menu is up.
-    static void StartGame()
-    {
-        string dir = Path.Combine(Path.GetTempPath(), "view-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        Environment.SetEnvironmentVariable("GSDK_INTERNAL", "1");
-        EngineLoop.Reset();
-        EngineLoop.ProjectRoot = Root();
-        EngineLoop.PersistentDataPath = dir;
-        UIPackage.Missing.Clear();
-        Player.Start(false);
-        EngineLoop.RunUntilIdle();
-        GameManager gm = GameManager.GetInstance();
-        for (int i = 0; i < gm.savedata.account.guide.Count; i++)
-            gm.savedata.account.guide[i] = 9;
-        EngineLoop.PressKey(KeyCode.Return);
-        EngineLoop.RunUntilIdle();
-        Assert.True(MainMenu.GetInstance().gcom != null, string.Join("\n", EngineLoop.Errors));
-    }
-
     // Opened without the data its job gives it first, a panel may fail on that data (not the view's business);
     // a view that lacks something fails in the FairyGUI stand-in (a controller page out of range, a missing
     // component) or leaves a trace in UIPackage.Missing.
@@ -57,14 +31,14 @@ public class ViewTests
     [Fact]
     public void EveryPanelOpensOnItsView()
     {
-        StartGame();
+        TestGame.Menu();
         var failures = new List<string>();
         IEnumerable<Type> panels = typeof(GPanelBase).Assembly.GetTypes()
             .Where(t => typeof(GPanelBase).IsAssignableFrom(t) && t.Namespace == null && t.GetMethod("GetInstance", BindingFlags.Public | BindingFlags.Static) != null);
         foreach (Type t in panels)
         {
             // A panel opens after another one added its package (and closing panels remove theirs): all are there.
-            foreach (string f in Directory.GetFiles(Path.Combine(Root(), "Assets", "Resources", "ui"), "*.txt"))
+            foreach (string f in Directory.GetFiles(Path.Combine(TestGame.Root(), "Assets", "Resources", "ui"), "*.txt"))
                 UIPackage.AddPackage("ui/" + Path.GetFileNameWithoutExtension(f));
             var panel = (GPanelBase)t.GetMethod("GetInstance", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
             try { panel.Show(true); }
@@ -81,7 +55,7 @@ public class ViewTests
     [Fact]
     public void ArrowMovesFocusAndReturnClicks()
     {
-        StartGame();
+        TestGame.Menu();
         SettingPanel.GetInstance().Show(true);
         EngineLoop.RunUntilIdle();
         ControlUITVG control = SettingPanel.GetInstance().transform.GetComponent<ControlUITVG>();
