@@ -13,7 +13,7 @@ namespace DG.Tweening
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T value);
 
-    public enum Ease { Unset, Linear, OutQuad, Flash }
+    public enum Ease { Linear, OutQuad, Flash }
 
     public abstract class Tween
     {
@@ -21,16 +21,7 @@ namespace DG.Tweening
         internal Ease ease = Ease.OutQuad;
         internal TweenCallback onComplete;
         internal UnityEngine.Object target;
-        public bool IsActive() { return active; }
         internal bool active = true;
-
-        public void Kill(bool complete = false)
-        {
-            if (!active) return;
-            if (complete) { elapsed = duration; Apply(1f); }
-            active = false;
-            if (complete) onComplete?.Invoke();
-        }
 
         internal void Step(float dt)
         {
@@ -86,13 +77,6 @@ namespace DG.Tweening
         {
             float from = getter();
             return new Tweener(duration, null, p => setter(from + (endValue - from) * p));
-        }
-
-        public static int KillAll(bool complete = false)
-        {
-            var all = running.ToArray();
-            foreach (Tween t in all) t.Kill(complete);
-            return all.Length;
         }
     }
 

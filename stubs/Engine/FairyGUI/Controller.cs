@@ -64,14 +64,11 @@ namespace FairyGUI
         int _times;
         PlayCompleteCallback _onComplete;
 
-        public bool playing { get { return active.Contains(this); } }
 
         public void Play() { Play(1, 0, null, false); }
         public void Play(PlayCompleteCallback onComplete) { Play(1, 0, onComplete, false); }
         public void Play(int times, float delay, PlayCompleteCallback onComplete) { Play(times, delay, onComplete, false); }
-        public void PlayReverse() { Play(1, 0, null, true); }
         public void PlayReverse(PlayCompleteCallback onComplete) { Play(1, 0, onComplete, true); }
-        public void PlayReverse(int times, float delay, PlayCompleteCallback onComplete) { Play(times, delay, onComplete, true); }
 
         // times <= 0 loops until stopped (and does not keep the loop busy).
         void Play(int times, float delay, PlayCompleteCallback onComplete, bool reverse)

@@ -25,10 +25,7 @@ namespace FairyGUI
         // The EventCallback1 forms are extensions (EventListenerWithContext) so that `delegate { }`, which fits
         // both delegate types, picks this one instead of being ambiguous.
         public void Add(EventCallback0 callback) { AddCallback(callback); }
-        public void Remove(EventCallback0 callback) { _callbacks.Remove(callback); }
-        public void Set(EventCallback0 callback) { Clear(); AddCallback(callback); }
         internal void AddCallback(Delegate callback) { if (callback != null) _callbacks.Add(callback); }
-        internal void RemoveCallback(Delegate callback) { _callbacks.Remove(callback); }
         public void Clear() { _callbacks.Clear(); }
 
         public void Call() { Call(null); }
@@ -47,8 +44,6 @@ namespace FairyGUI
 
     public static class EventListenerWithContext
     {
-        public static void Add(this EventListener l, EventCallback1 callback) { l.AddCallback(callback); }
-        public static void Remove(this EventListener l, EventCallback1 callback) { l.RemoveCallback(callback); }
         public static void Set(this EventListener l, EventCallback1 callback) { l.Clear(); l.AddCallback(callback); }
     }
 }

@@ -130,7 +130,6 @@ namespace FairyGUI
         public GComponent asCom { get { return this as GComponent; } }
         public GButton asButton { get { return this as GButton; } }
         public GTextField asTextField { get { return this as GTextField; } }
-        public GRichTextField asRichTextField { get { return this as GRichTextField; } }
         public GTextInput asTextInput { get { return this as GTextInput; } }
         public GList asList { get { return this as GList; } }
         public GLoader asLoader { get { return this as GLoader; } }

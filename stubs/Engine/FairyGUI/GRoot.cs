@@ -65,7 +65,8 @@ namespace FairyGUI
         // The visible tree as text, one object a line, indented by depth:
         //   name kind "text" icon=url value=v/max [ctrl=page ...]
         // A line starting with '*' is the focused object (focusedObject, or a "tvchoose" controller on page 1);
-        // "(grayed)" / "(untouchable)" mark those states. Hidden objects (or at alpha 0) and their children are left out.
+        // "(grayed)" / "(untouchable)" mark those states. Hidden objects (or at alpha 0) and their children are left out,
+        // and so are loaders, graphs and images that show nothing but art (nothing to read on a text screen).
         public string Print()
         {
             var sb = new StringBuilder();
@@ -77,6 +78,7 @@ namespace FairyGUI
         static void Print(StringBuilder sb, GObject o, int depth, GObject focused)
         {
             if (!o.visible || o.alpha <= 0) return;
+            if ((o is GLoader || o is GGraph || o is GImage && ((GImage)o).fillAmount == 1) && string.IsNullOrEmpty(o.icon) && o != focused) return;
             GComponent com = o as GComponent;
             Controller tv = com?.controllers.Find(c => c.name == "tvchoose");
             bool isFocus = o == focused || tv != null && tv.selectedIndex == 1;

@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace FairyGUI
 {
-    public enum FlipType { None, Horizontal, Vertical, Both }
+    public enum FlipType { None, Horizontal }
 
     public class GTextField : GObject
     {

@@ -1,7 +1,6 @@
 // Stand-in for the Unity SQLite plug-in's SQLiteDB and SQLiteQuery (the plug-in is not on these machines),
 // handed on to Microsoft.Data.Sqlite. OpenStream gets the bytes of a database file (read through WWW): they are
-// written to a temporary file that is opened read-only and deleted on Close. Open(path) opens (or creates) a
-// database file for reading and writing.
+// written to a temporary file that is opened read-only and deleted on Close.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,13 +10,6 @@ public class SQLiteDB
 {
     internal SqliteConnection connection;
     string file;
-
-    public void Open(string path)
-    {
-        Close();
-        connection = new SqliteConnection("Data Source=" + path + ";Mode=ReadWriteCreate;Pooling=False");
-        connection.Open();
-    }
 
     public void OpenStream(string name, MemoryStream stream)
     {
@@ -49,7 +41,6 @@ public class SQLiteQuery
 
     // Binds the next '?' of the statement, in order.
     public void Bind(int value) { values.Add(value); }
-    public void Bind(string value) { values.Add((object)value ?? DBNull.Value); }
 
     public bool Step()
     {

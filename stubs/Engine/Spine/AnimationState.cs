@@ -25,7 +25,6 @@ namespace Spine
     public class EventData
     {
         public readonly string name;
-        public string Name { get { return name; } }
         public EventData(string name) { this.name = name; }
     }
 
@@ -101,7 +100,6 @@ namespace Spine
     public class Skeleton
     {
         public readonly SkeletonData data;
-        public SkeletonData Data { get { return data; } }
         public Skeleton(SkeletonData data) { this.data = data; }
     }
 
@@ -114,7 +112,6 @@ namespace Spine
         internal TrackEntry next;
         public Animation Animation { get { return animationValue; } }
         public Animation animation { get { return animationValue; } }
-        public bool Loop { get { return loop; } }
         internal TrackEntry(Animation a, bool loop) { animationValue = a; this.loop = loop; }
     }
 

@@ -20,7 +20,6 @@ namespace UnityEngine
             return new AndroidJavaException("java.lang.ClassNotFoundException: " + className + " (no Android bridge; " + member + ")");
         }
         public void Call(string methodName, params object[] args) { throw NoBridge(methodName); }
-        public T Call<T>(string methodName, params object[] args) { throw NoBridge(methodName); }
         public void Dispose() { }
     }
 
@@ -28,7 +27,6 @@ namespace UnityEngine
     {
         public AndroidJavaClass(string className) : base(className) { }
         public T GetStatic<T>(string fieldName) { throw NoBridge(fieldName); }
-        public void CallStatic(string methodName, params object[] args) { throw NoBridge(methodName); }
         public T CallStatic<T>(string methodName, params object[] args) { throw NoBridge(methodName); }
     }
 }

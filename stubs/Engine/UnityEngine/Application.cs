@@ -6,15 +6,13 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { WindowsEditor = 7, WindowsPlayer = 2, LinuxPlayer = 13, Android = 11 }
+    public enum RuntimePlatform { WindowsEditor = 7, WindowsPlayer = 2, Android = 11 }
 
     public static class Application
     {
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor; } }
         public static string persistentDataPath { get { return EngineLoop.PersistentDataPath; } }
         public static string streamingAssetsPath { get { return Path.Combine(EngineLoop.ProjectRoot, "Assets", "StreamingAssets"); } }
-        public static string dataPath { get { return Path.Combine(EngineLoop.ProjectRoot, "Assets"); } }
         public static int targetFrameRate { get; set; } = -1;
         // Quit saves PlayerPrefs, marks the app as quitting and calls QuitHandler (the player sets it to exit).
         public static bool quitRequested { get; internal set; }

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine's asset types (the engine is not on these machines): TextAsset (file text/bytes),
-// AudioClip (silent: nothing is played here), Texture/Texture2D/Sprite (blank), Shader (by name) and Material.
+// Stand-in for UnityEngine's asset types (the engine is not on these machines): TextAsset (file text),
+// AudioClip (silent: nothing is played here), Texture/Texture2D (blank), Shader (by name) and Material.
 using System.Collections.Generic;
 using System.Text;
 
@@ -9,9 +9,7 @@ namespace UnityEngine
     {
         readonly byte[] data;
         public TextAsset() : this(new byte[0]) { }
-        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) { }
         internal TextAsset(byte[] data) { this.data = data; }
-        public byte[] bytes { get { return data; } }
         public string text
         {
             get
@@ -22,18 +20,10 @@ namespace UnityEngine
         }
     }
 
-    public class AudioClip : Object
-    {
-        public float length { get; internal set; }
-    }
+    public class AudioClip : Object { }
 
-    public class Texture : Object
-    {
-        public int width { get; set; }
-        public int height { get; set; }
-    }
+    public class Texture : Object { }
     public class Texture2D : Texture { }
-    public class Sprite : Object { public Texture2D texture { get; set; } }
 
     public class Shader : Object
     {
@@ -48,25 +38,17 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, Color> colors;
-        public Material(Shader shader) { this.shader = shader; colors = new Dictionary<string, Color>(); name = shader?.name; }
+        public Material(Shader shader) { this.shader = shader; name = shader?.name; }
         public Material(Material source)
         {
             shader = source.shader;
-            colors = new Dictionary<string, Color>(source.colors);
             name = source.name;
         }
         public Shader shader { get; set; }
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public void SetColor(string property, Color value) { colors[property] = value; }
-        public Color GetColor(string property) { return colors.TryGetValue(property, out Color c) ? c : Color.white; }
     }
 
     public sealed class MaterialPropertyBlock
     {
-        internal readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        public void SetColor(string name, Color value) { colors[name] = value; }
-        public Color GetColor(string name) { return colors.TryGetValue(name, out Color c) ? c : default(Color); }
-        public void Clear() { colors.Clear(); }
+        public void SetColor(string name, Color value) { }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's built-in components (the engine is not on these machines): Renderer family (state
-// kept, nothing drawn), Camera (orthographic world/screen mapping), AudioSource (silent, keeps play state),
+// kept, nothing drawn), Camera (orthographic world/screen mapping), AudioSource (silent),
 // ParticleSystem, Canvas, colliders, and the inspector attributes the scripts carry.
 using System;
 
@@ -8,10 +8,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material mat;
-        MaterialPropertyBlock block;
-        public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         // Like Unity, reading material gives this renderer its own copy of the shared material.
         public Material material
         {
@@ -22,28 +19,13 @@ namespace UnityEngine
             }
             set { mat = value; }
         }
-        public Material sharedMaterial { get { return material; } set { mat = value; } }
-        public void SetPropertyBlock(MaterialPropertyBlock properties)
-        {
-            block = new MaterialPropertyBlock();
-            if (properties != null) foreach (var kv in properties.colors) block.colors[kv.Key] = kv.Value;
-        }
-        public void GetPropertyBlock(MaterialPropertyBlock dest)
-        {
-            dest.colors.Clear();
-            if (block != null) foreach (var kv in block.colors) dest.colors[kv.Key] = kv.Value;
-        }
+        public void SetPropertyBlock(MaterialPropertyBlock properties) { }
     }
     public class MeshRenderer : Renderer { }
-    public class SpriteRenderer : Renderer
-    {
-        public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
-    }
+    public class SpriteRenderer : Renderer { }
 
     public class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
 
         // The enabled camera on the object tagged "MainCamera", else on the active object named "Main Camera".
@@ -71,43 +53,26 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        bool paused;
-        float startedAt = -1;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool isPlaying
-        {
-            get { return startedAt >= 0 && !paused && (loop || Time.time < startedAt + (clip != null ? clip.length : 0)); }
-        }
-        public void Play() { paused = false; startedAt = Time.time; }
-        public void PlayDelayed(float delay) { paused = false; startedAt = Time.time + delay; }
+        public void Play() { }
+        public void PlayDelayed(float delay) { }
         public void PlayOneShot(AudioClip oneShot) { }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
-        public void Stop() { startedAt = -1; paused = false; }
-        public void Pause() { paused = true; }
-        public void UnPause() { paused = false; }
+        public void Stop() { }
+        public void Pause() { }
+        public void UnPause() { }
     }
 
     public class ParticleSystemRenderer : Renderer { }
 
     [RequireComponent(typeof(ParticleSystemRenderer))]
-    public class ParticleSystem : Component
-    {
-        public bool isPlaying { get; private set; } = true;
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-    }
+    public class ParticleSystem : Component { }
 
-    public class Canvas : Behaviour
-    {
-        public int sortingOrder { get; set; }
-    }
+    public class Canvas : Behaviour { }
 
     public class Collider : Component { }
     public class Collider2D : Component { }
-    public class Collision { public GameObject gameObject { get; internal set; } }
+    public class Collision { }
 
     // Adding a component first adds the ones it requires, as in Unity.
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -1,5 +1,5 @@
 // Stand-in for Unity's coroutines (the engine is not on these machines): Coroutine handles stepped by EngineLoop,
-// and what a coroutine can yield: null (next frame), WaitForSeconds (scaled time), WaitForSecondsRealtime,
+// and what a coroutine can yield: null (next frame), WaitForSeconds (scaled time),
 // WaitForFixedUpdate, WaitForEndOfFrame, a nested IEnumerator, another Coroutine, an AsyncOperation, a WWW.
 using System;
 using System.Collections;
@@ -13,13 +13,6 @@ namespace UnityEngine
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
     }
 
     public sealed class WaitForFixedUpdate : YieldInstruction { }
@@ -58,8 +51,6 @@ namespace UnityEngine
             stack.Push(routine);
             EngineLoop.coroutines.Add(this);
         }
-
-        internal IEnumerator Top { get { return stack.Count > 0 ? stack.Peek() : null; } }
 
         // Runs the routine until it yields something to wait for, or ends.
         internal void Step()

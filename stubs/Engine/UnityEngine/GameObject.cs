@@ -153,8 +153,6 @@ namespace UnityEngine
             if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         // Active objects only, by name or by path "a/b" from a root, as Unity's GameObject.Find.
         public static GameObject Find(string name)
         {

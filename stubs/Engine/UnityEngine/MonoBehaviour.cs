@@ -86,11 +86,6 @@ namespace UnityEngine
             routine.finished = true;
             coroutines.Remove(routine);
         }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in coroutines.ToArray())
-                if (co.Top == routine) StopCoroutine(co);
-        }
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in coroutines) co.finished = true;

@@ -43,14 +43,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) { return Clone(original, null); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T c = (T)Clone(original, null);
-            Transform t = (c as GameObject)?.transform ?? (c as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return c;
-        }
 
         static Object Clone(Object original, Transform parent)
         {

@@ -2,7 +2,7 @@
 // <ProjectRoot>/Assets/Resources/<path>.<any extension>; .prefab -> GameObject template, .wav/.mp3/.ogg ->
 // AudioClip, .png/.jpg -> Texture2D, .mat -> Material, any other file -> TextAsset. Art the project doesn't ship
 // is a blank placeholder: a missing GameObject (or untyped Load) is an empty object named after the path, an
-// AudioClip is silent, a Texture/Sprite/Material is blank; a missing TextAsset is null.
+// AudioClip is silent, a Texture/Material is blank; a missing TextAsset is null.
 //
 // Placeholder prefab format (plain text, one statement a line, '#' starts a comment):
 //   object <path>        an object below the prefab's root, e.g. "object skeleton" or "object fx/glow"

@@ -12,21 +12,12 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
 
-    public struct Scene
-    {
-        internal SceneManager.SceneData data;
-        public string name { get { return data?.name; } }
-        public int buildIndex { get { return data?.buildIndex ?? -1; } }
-        public bool isLoaded { get { return data != null && data.loaded; } }
-    }
-
     public static class SceneManager
     {
         internal sealed class SceneData
         {
             public string name;
             public int buildIndex = -1;
-            public bool loaded = true;
         }
 
         sealed class PendingLoad
@@ -61,20 +52,11 @@ namespace UnityEngine.SceneManagement
         internal static SceneData SceneForNewObjects { get { return building ?? active; } }
         internal static bool Pending { get { return pending.Count > 0; } }
 
-        public static Scene GetActiveScene() { return new Scene { data = active }; }
-        public static int sceneCount { get { return loaded.Count; } }
-
         public static void LoadScene(int sceneBuildIndex) { Queue(sceneBuildIndex, LoadSceneMode.Single, null); }
-        public static void LoadScene(string sceneName) { Queue(sceneName, LoadSceneMode.Single, null); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Queue(sceneBuildIndex, mode, null); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(sceneName, mode, null); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
             return Queue(sceneName, mode, new AsyncOperation());
-        }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            return Queue(sceneBuildIndex, mode, new AsyncOperation());
         }
 
         static AsyncOperation Queue(object key, LoadSceneMode mode, AsyncOperation op)
@@ -91,19 +73,11 @@ namespace UnityEngine.SceneManagement
             Unload(scene);
             return true;
         }
-        public static bool UnloadScene(int sceneBuildIndex)
-        {
-            SceneData scene = loaded.Find(s => s.buildIndex == sceneBuildIndex);
-            if (scene == null) return false;
-            Unload(scene);
-            return true;
-        }
 
         static void Unload(SceneData scene)
         {
             foreach (GameObject go in EngineLoop.objects.ToArray())
                 if (!go.destroyed && go.transform.parent == null && go.scene == scene) EngineLoop.DestroyNow(go);
-            scene.loaded = false;
             loaded.Remove(scene);
         }
 

@@ -4,9 +4,7 @@ namespace UnityEngine.UI
 {
     public class InputField : Behaviour
     {
-        public string text { get; set; } = "";
         public bool isFocused { get; private set; }
         public void ActivateInputField() { if (enabled && gameObject.activeInHierarchy) isFocused = true; }
-        public void DeactivateInputField() { isFocused = false; }
     }
 }
