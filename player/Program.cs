@@ -4,7 +4,7 @@
 //   show                                              prints the screen
 //   wait N                                            lets N seconds of game time pass
 //   hold KEY N                                        holds a key down for N seconds (a long press)
-// After each line the loop runs on in simulated time until the screen is idle.
+// After each line the loop runs on in simulated time until the screen is idle (and no server reply is awaited).
 // `Player test` opens the second scene (src/test) instead of the main one.
 using System;
 using UnityEngine;
@@ -45,6 +45,11 @@ public static class Player
     public static void Main(string[] args)
     {
         Application.QuitHandler = () => Environment.Exit(0);
+        // A request on its way to a server is not idle: while the game waits for one (its network spinner is up
+        // or a message is queued), frames keep the pace of real time so that the reply can arrive.
+        Func<bool> onNetwork = () => NetManager.HasMessageToRequest() || TcpLoadingPanel.GetInstance().IsShow() || HttpLoadingPanel.GetInstance().IsShow();
+        EngineLoop.BusySources.Add(onNetwork);
+        EngineLoop.OnFrame += () => { if (onNetwork()) System.Threading.Thread.Sleep(33); };
         Start(args.Length > 0 && args[0] == "test");
         EngineLoop.RunUntilIdle();
         string line;
