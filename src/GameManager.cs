@@ -291,7 +291,14 @@ public class GameManager : MonoBehaviour
         if( !GSDK.Instance.IsInternalNetworkPlatform() && GSDK.Instance.GSDKChannelName != "cyberTV")
         {
             // The MainMenu ticker plays these (AnnounceList): the announcements testHttp fetches.
-            testHttp.GetInstance().GetNotice(result => { for (int i = 0; i < result["data"].Count; i++) { announceList.Add((string)result["data"][i]["content"]); announceListPay.Add((string)result["data"][i]["content"]); } });
+            testHttp.GetInstance().GetNotice(result =>
+            {
+                for (int i = 0; i < result["data"].Count; i++)
+                {
+                    announceList.Add((string)result["data"][i]["content"]);
+                    announceListPay.Add((string)result["data"][i]["content"]);
+                }
+            });
         }
 
     }
