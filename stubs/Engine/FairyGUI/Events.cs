@@ -25,7 +25,8 @@ namespace FairyGUI
         // The EventCallback1 forms are extensions (EventListenerWithContext) so that `delegate { }`, which fits
         // both delegate types, picks this one instead of being ambiguous.
         public void Add(EventCallback0 callback) { AddCallback(callback); }
-        internal void AddCallback(Delegate callback) { if (callback != null) _callbacks.Add(callback); }
+        // A callback already added is not added twice (it moves to the end), as in FairyGUI.
+        internal void AddCallback(Delegate callback) { if (callback != null) { _callbacks.Remove(callback); _callbacks.Add(callback); } }
         public void Clear() { _callbacks.Clear(); }
 
         public void Call() { Call(null); }
