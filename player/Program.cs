@@ -4,9 +4,14 @@
 //   show                                              prints the screen
 //   wait N                                            lets N seconds of game time pass
 //   hold KEY N                                        holds a key down for N seconds (a long press)
+//   type TEXT                                         puts TEXT into the focused text input (the on-screen
+//                                                     keyboard); `type` alone empties it
 // After each line the loop runs on in simulated time until the screen is idle (and no server reply is awaited).
-// `Player test` opens the second scene (src/test) instead of the main one.
+// `Player test` opens the second scene (src/test) instead of the main one. GAME_PLATFORM names the
+// Application.platform the game sees (a RuntimePlatform name, e.g. WindowsPlayer; default Android).
 using System;
+using System.Threading;
+using Tracing = System.Diagnostics.Tracing;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using FairyGUI;
@@ -20,10 +25,15 @@ public static class Player
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         new GameObject("UIManager").AddComponent<UIManager>();
+        CreateAudioManager();
+        new GameObject("GameManager").AddComponent<GameManager>();
+    }
+
+    static void CreateAudioManager()
+    {
         GameObject audio = new GameObject("AudioManager");
         audio.AddComponent<AudioSource>();
         audio.AddComponent<AudioManager>();
-        new GameObject("GameManager").AddComponent<GameManager>();
     }
 
     /// <summary>The second scene (src/test): its root object with test.UIManager.</summary>
@@ -33,6 +43,7 @@ public static class Player
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         new GameObject("UIManager").AddComponent<test.UIManager>();
+        CreateAudioManager();
     }
 
     /// <summary>Opens scene 0 of the build: the main scene, or the test scene.</summary>
@@ -45,9 +56,14 @@ public static class Player
     public static void Main(string[] args)
     {
         Application.QuitHandler = () => Environment.Exit(0);
-        // A request on its way to a server is not idle: while the game waits for one (its network spinner is up
-        // or a message is queued), frames keep the pace of real time so that the reply can arrive.
-        Func<bool> onNetwork = () => NetManager.HasMessageToRequest() || TcpLoadingPanel.GetInstance().IsShow() || HttpLoadingPanel.GetInstance().IsShow();
+        if (Enum.TryParse(Environment.GetEnvironmentVariable("GAME_PLATFORM"), out RuntimePlatform platform))
+        {
+            Application.platform = platform;
+        }
+        // A request on its way to a server is not idle: while the game waits for one (its network spinner is up,
+        // a message is queued or an HTTP request is out), frames keep the pace of real time so that the reply can arrive.
+        HttpRequests http = new HttpRequests();
+        Func<bool> onNetwork = () => NetManager.HasMessageToRequest() || TcpLoadingPanel.GetInstance().IsShow() || HttpLoadingPanel.GetInstance().IsShow() || http.Busy;
         EngineLoop.BusySources.Add(onNetwork);
         EngineLoop.OnFrame += () => { if (onNetwork()) System.Threading.Thread.Sleep(33); };
         Start(args.Length > 0 && args[0] == "test");
@@ -74,6 +90,14 @@ public static class Player
                 EngineLoop.HoldKey(held, float.Parse(words[2]));
                 EngineLoop.RunUntilIdle();
             }
+            else if (words[0] == "type")
+            {
+                if (GRoot.inst.focus != null)
+                {
+                    GRoot.inst.focus.text = line.Length > 4 ? line.Substring(5) : string.Empty;
+                }
+                EngineLoop.RunUntilIdle();
+            }
             else if (Enum.TryParse(words[0], out KeyCode key))
             {
                 EngineLoop.PressKey(key);
@@ -83,6 +107,37 @@ public static class Player
             {
                 Console.WriteLine("? " + line);
             }
+        }
+    }
+}
+
+// HTTP requests in flight, from .NET's own HTTP events: busy from a request's start until a moment after its reply
+// has come (time for the game to read it and take it on a frame).
+sealed class HttpRequests : Tracing.EventListener
+{
+    int inFlight;
+    long lastStop;
+
+    public bool Busy { get { return Volatile.Read(ref inFlight) > 0 || Environment.TickCount64 - Interlocked.Read(ref lastStop) < 300; } }
+
+    protected override void OnEventSourceCreated(Tracing.EventSource source)
+    {
+        if (source.Name == "System.Net.Http")
+        {
+            EnableEvents(source, Tracing.EventLevel.Informational);
+        }
+    }
+
+    protected override void OnEventWritten(Tracing.EventWrittenEventArgs e)
+    {
+        if (e.EventName == "RequestStart")
+        {
+            Interlocked.Increment(ref inFlight);
+        }
+        else if (e.EventName == "RequestStop")
+        {
+            Interlocked.Exchange(ref lastStop, Environment.TickCount64);
+            Interlocked.Decrement(ref inFlight);
         }
     }
 }

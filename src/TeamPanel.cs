@@ -123,6 +123,8 @@ public class TeamPanel : GPanelBase
 		{
 			UIControlG.GetInstance().closeUI(transform.gameObject);
 			UIPackage.RemovePackage("ui/team");
+			// The main menu shows the team: it takes the changes, as after PubPanel.
+			MainMenu.GetInstance().RefreshHero();
 			Dispose();
 		}
 	}

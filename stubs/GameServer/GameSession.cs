@@ -73,6 +73,10 @@ namespace GameServer
                 res.UnreadMailCount = character.Mails.Count(m => m.Status == MailStatus.None || m.Status == MailStatus.Unread);
             }
             client.EnterGameResponse(res);
+            if (character != null)
+            {
+                foreach (string m in state.RollMessages) client.RollMessage(new RollMessage { Message = m, Times = 1 });
+            }
         }
 
         public void CharacterSaveTo(CharacterData req)

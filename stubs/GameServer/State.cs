@@ -1,5 +1,6 @@
 // Stand-in for the servers' storage: everything they hold lives in memory for the life of the program (game
-// accounts and characters with their save entities and mails, the gateway's account ids, the cloud saves).
+// accounts and characters with their save entities and mails, the gateway's account ids, the cloud saves, the
+// roll messages).
 using System;
 using System.Collections.Generic;
 using CyvaTec.Games.Entity;
@@ -26,6 +27,8 @@ namespace GameServer
         public readonly Dictionary<string, List<Character>> Accounts = new Dictionary<string, List<Character>>();
         public readonly Dictionary<string, string> AccountIds = new Dictionary<string, string>();
         public readonly List<CloudSave> CloudSaves = new List<CloudSave>();
+        // The roll messages (scrolling announcements) pushed to a player entering the game.
+        public readonly List<string> RollMessages = new List<string> { "欢迎来到本地服务器，新角色请查收邮件中的见面礼！" };
 
         public long NextId() { return ++nextId; }
 

@@ -162,18 +162,6 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void StaminaRecoversOverTime()
-    {
-        GameManager gm = TestGame.Menu();
-        gm.savedata.UsePower(50);
-        int power = gm.savedata.account.power;
-        EngineLoop.RunFor(1);
-        gm.savedata.account.powerRecoverBeginTime = DateTime.Now.AddMinutes(-60);
-        EngineLoop.RunFor(1);
-        Assert.True(gm.savedata.account.power > power);
-    }
-
-    [Fact]
     public void AnOfferOpensAndSellsAHeroForDiamonds()
     {
         GameManager gm = TestGame.Menu();

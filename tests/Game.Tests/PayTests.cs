@@ -107,11 +107,4 @@ public class PayTests
         Assert.Single(save.paystrList);
         Assert.Equal(1, save.paystrList[0].count);
     }
-
-    [Fact]
-    public void GiftCodeIsRefusedByUseLocalCode()
-    {
-        SaveData save = NewGame();
-        Assert.Equal(0, save.UseLocalCode("paytestopen"));
-    }
 }

@@ -6,13 +6,16 @@ using Xunit;
 public class TimeUtilTests
 {
     [Fact]
-    public void BeforeLoginTheClockIsTheMachines()
+    public void BeforeLoginTheClockIsTheMachinesAtTheStartPlusRealTime()
     {
         EngineLoop.Reset();
         NetManager.loginTimeStamp = 0;
-        DateTime before = DateTime.Now;
-        DateTime now = TimeUtil.GetNowTime();
-        Assert.InRange(now, before, DateTime.Now);
+        DateTime start = TimeUtil.GetNowTime();
+        Assert.InRange(start, System.Diagnostics.Process.GetCurrentProcess().StartTime.AddSeconds(-1), DateTime.Now);
+
+        Time.timeScale = 0.5f;
+        EngineLoop.RunFor(600f);
+        Assert.InRange((TimeUtil.GetNowTime() - start).TotalSeconds, 599.9, 600.1);
     }
 
     [Fact]

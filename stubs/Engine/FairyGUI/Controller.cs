@@ -57,7 +57,6 @@ namespace FairyGUI
         public GComponent owner;
         public float duration = 0.3f;  // seconds of one play (view file: "transition <name> [seconds]")
         public float timeScale = 1;
-        public bool reversed;
         public bool fadeout;  // ends with the owner at alpha 0 (view file: "transition <name> <seconds> fadeout")
         float _elapsed, _total;
         bool _fresh;  // started this frame: starts counting on the next one
@@ -65,13 +64,12 @@ namespace FairyGUI
         PlayCompleteCallback _onComplete;
 
 
-        public void Play() { Play(1, 0, null, false); }
-        public void Play(PlayCompleteCallback onComplete) { Play(1, 0, onComplete, false); }
-        public void Play(int times, float delay, PlayCompleteCallback onComplete) { Play(times, delay, onComplete, false); }
-        public void PlayReverse(PlayCompleteCallback onComplete) { Play(1, 0, onComplete, true); }
+        public void Play() { Play(1, 0, null); }
+        public void Play(PlayCompleteCallback onComplete) { Play(1, 0, onComplete); }
+        public void PlayReverse(PlayCompleteCallback onComplete) { Play(1, 0, onComplete); }
 
         // times <= 0 loops until stopped (and does not keep the loop busy).
-        void Play(int times, float delay, PlayCompleteCallback onComplete, bool reverse)
+        public void Play(int times, float delay, PlayCompleteCallback onComplete)
         {
             Stop(true, true);
             _times = times;
@@ -79,7 +77,6 @@ namespace FairyGUI
             _fresh = true;
             _total = delay + duration * Math.Max(times, 1);
             _onComplete = onComplete;
-            reversed = reverse;
             if (fadeout && owner != null) owner.alpha = 1;
             active.Add(this);
             EngineLoop.OnFrame -= tick;

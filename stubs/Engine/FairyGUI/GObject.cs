@@ -17,11 +17,9 @@ namespace FairyGUI
     // Wraps a game GameObject (Spine skeletons, effects) so a GGraph can hold it.
     public class GoWrapper : DisplayObject
     {
-        public GameObject wrapTarget;
         public bool supportStencil;
         public GoWrapper(GameObject go) : base("GoWrapper")
         {
-            wrapTarget = go;
             if (go != null) go.transform.parent = gameObject.transform;
         }
         public void SetPosition(float x, float y, float z) { gameObject.transform.localPosition = new Vector3(x, y, z); }
@@ -58,11 +56,19 @@ namespace FairyGUI
         public bool visible
         {
             get { return _visible; }
-            set { _visible = value; UpdateActive(); }
+            set
+            {
+                _visible = value;
+                UpdateActive();
+                if (this is GGroup && parent != null)
+                    foreach (GObject member in parent.children) if (member.group == this) member.UpdateActive();
+            }
         }
+        // Shown unless it or its group is hidden, as FairyGUI's internalVisible.
+        internal bool internalVisible { get { return _visible && (group == null || group.internalVisible); } }
         internal void UpdateActive()
         {
-            if (displayObject.gameObject != null) displayObject.gameObject.SetActive(_visible && (parent != null || this is GRoot));
+            if (displayObject.gameObject != null) displayObject.gameObject.SetActive(internalVisible && (parent != null || this is GRoot));
         }
 
         public bool touchable { get { return _touchable; } set { _touchable = value; } }

@@ -17,7 +17,8 @@ namespace FairyGUI
     public class GRoot : GComponent
     {
         static GRoot _inst;
-        internal GTextInput focus;
+        // The text input that has the keyboard focus.
+        public GTextInput focus { get; internal set; }
 
         // Which object has the remote's focus, for Print(). Default: the game's
         // UIControlG.NowShowControlUITV.nowBtn.gobj, read by name (the game's types are not known here).
@@ -77,7 +78,7 @@ namespace FairyGUI
 
         static void Print(StringBuilder sb, GObject o, int depth, GObject focused)
         {
-            if (!o.visible || o.alpha <= 0) return;
+            if (!o.internalVisible || o.alpha <= 0) return;
             if ((o is GLoader || o is GGraph || o is GImage && ((GImage)o).fillAmount == 1) && string.IsNullOrEmpty(o.icon) && o != focused) return;
             GComponent com = o as GComponent;
             Controller tv = com?.controllers.Find(c => c.name == "tvchoose");

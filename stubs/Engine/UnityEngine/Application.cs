@@ -14,10 +14,9 @@ namespace UnityEngine
         public static string persistentDataPath { get { return EngineLoop.PersistentDataPath; } }
         public static string streamingAssetsPath { get { return Path.Combine(EngineLoop.ProjectRoot, "Assets", "StreamingAssets"); } }
         public static int targetFrameRate { get; set; } = -1;
-        // Quit saves PlayerPrefs, marks the app as quitting and calls QuitHandler (the player sets it to exit).
-        public static bool quitRequested { get; internal set; }
+        // Quit saves PlayerPrefs and calls QuitHandler (the player sets it to exit).
         public static Action QuitHandler;
-        public static void Quit() { PlayerPrefs.Save(); quitRequested = true; QuitHandler?.Invoke(); }
+        public static void Quit() { PlayerPrefs.Save(); QuitHandler?.Invoke(); }
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }

@@ -79,7 +79,6 @@ namespace UnityEngine
             Resources.Clear();
             SceneManager.Reset();
             Application.platform = RuntimePlatform.Android;
-            Application.quitRequested = false;
             Random.InitState(0);
             UnityEngine.EventSystems.EventSystem.current = null;
         }

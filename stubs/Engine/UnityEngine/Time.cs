@@ -10,7 +10,6 @@ namespace UnityEngine
         static float scale = 1f;
 
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static float fixedDeltaTime { get; set; } = DefaultFixedStep;
@@ -25,7 +24,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             scale = 1f;
-            deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0;
+            deltaTime = time = realtimeSinceStartup = 0;
             fixedDeltaTime = DefaultFixedStep;
             frameCount = 0;
         }
@@ -33,7 +32,6 @@ namespace UnityEngine
         internal static void Advance(float step)
         {
             frameCount++;
-            unscaledDeltaTime = step;
             realtimeSinceStartup += step;
             deltaTime = step * scale;
             time += deltaTime;

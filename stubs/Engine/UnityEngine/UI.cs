@@ -1,10 +1,9 @@
 // Stand-in for UnityEngine.UI (the engine is not on these machines): only InputField, the text field a TV button
-// may carry; ActivateInputField gives it focus.
+// may carry; ActivateInputField would open the on-screen keyboard, which is not drawn here.
 namespace UnityEngine.UI
 {
     public class InputField : Behaviour
     {
-        public bool isFocused { get; private set; }
-        public void ActivateInputField() { if (enabled && gameObject.activeInHierarchy) isFocused = true; }
+        public void ActivateInputField() { }
     }
 }
