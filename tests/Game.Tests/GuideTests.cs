@@ -25,6 +25,16 @@ public class GuideTests
         Press(KeyCode.Return);
     }
 
+    // A game saved at that guide step, restarted and started.
+    static GameManager RestartAtGuide(int g0, int g1 = 0, int g2 = 0, int g3 = 0)
+    {
+        string dir = TestGame.NewDir();
+        TestGame.Open(dir).savedata.SetGuide(g0, g1, g2, g3);
+        GameManager gm = TestGame.Open(dir);
+        PressStart();
+        return gm;
+    }
+
     [Fact]
     public void NewGameOpensTheGuideBattleAndItsSkipGoesToGuide01()
     {
@@ -63,25 +73,42 @@ public class GuideTests
     [InlineData(4)]
     public void ASavedStepResumesThatStepAfterARestart(int step)
     {
-        string dir = TestGame.NewDir();
-        GameManager gm = TestGame.Open(dir);
-        gm.savedata.SetGuide(step, 0, 0, 0);
-        gm = TestGame.Open(dir);
+        GameManager gm = RestartAtGuide(step);
         Assert.Equal(step, gm.savedata.account.guide[0]);
-        PressStart();
         Assert.NotNull(MainMenu.GetInstance().transform);
         GPanelBase guide = step == 1 ? Guide01.GetInstance() : step == 2 ? (GPanelBase)Guide02.GetInstance() : Guide04.GetInstance();
         Assert.NotNull(guide.transform);
     }
 
     [Fact]
+    public void Guide01SavesTheTypedNameButNotAnEmptyOneOrOneWithAForbiddenWord()
+    {
+        GameManager gm = RestartAtGuide(1);
+        for (int i = 0; i < 20 && NamePanel.GetInstance().transform == null; i++)
+        {
+            Press(KeyCode.Return);
+            EngineLoop.RunFor(1);
+        }
+        FairyGUI.GComponent panel = NamePanel.GetInstance().gcom;
+        FairyGUI.GObject input = panel.GetChild("input").asCom.GetChild("title");
+        string old = gm.savedata.account.nickname;
+        foreach (var (typed, notice) in new[] { (" ", "昵称不能为空!"), ("小admin", "包含非法字符!") })
+        {
+            input.text = typed;
+            panel.GetChild("SureBtn").onClick.Call();
+            Assert.Equal(notice, NoticePanel.GetInstance().gcom.GetChild("notice").asCom.GetChild("content").text);
+            Assert.Equal(old, gm.savedata.account.nickname);
+        }
+        input.text = "小明";
+        panel.GetChild("SureBtn").onClick.Call();
+        Assert.Equal("小明", gm.savedata.account.nickname);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void AFinishedGuideRestartsAtTheMainMenu()
     {
-        string dir = TestGame.NewDir();
-        GameManager gm = TestGame.Open(dir);
-        gm.savedata.SetGuide(9, 1, 2, 2);
-        gm = TestGame.Open(dir);
-        PressStart();
+        GameManager gm = RestartAtGuide(9, 1, 2, 2);
         Assert.False(gm.CheckGuide());
         Assert.NotNull(MainMenu.GetInstance().transform);
         Assert.Null(GuideBattlePanel.GetInstance().transform);

@@ -65,6 +65,9 @@ public class OnlineTests
             Assert.Equal("Cloud", character.Data.Name);
             Assert.Equal(NetManager.namelist.OrderBy(n => n), character.Entities.Keys.OrderBy(n => n));
             Assert.Empty(server.State.CloudSaves);
+            // The server's roll message scrolls over the main menu.
+            RunUntil(() => RollMessagePanel.GetInstance().status == RollMessageStatus.ROLLING);
+            Assert.Equal(server.State.RollMessages[0], RollMessagePanel.GetInstance().gcom.GetChild("n4").asCom.GetChild("title").text);
 
             // Mail: take the first mail's rewards as the mail item does; the coins reach the save and the server
             // marks the mail received.

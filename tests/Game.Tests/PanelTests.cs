@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -27,6 +28,12 @@ public class PanelTests
         team.ClickHero(4);
         Assert.Equal(0, s.IsOnBattle(1));
         Assert.Equal(5, s.IsOnBattle(4));
+
+        // Closed, it leaves the main menu showing the new team: two heroes in the menu's slots.
+        team.Show(false);
+        FairyGUI.GComponent menu = MainMenu.GetInstance().gcom;
+        FairyGUI.GGroup slots = menu.GetChild("TeamList").asGroup;
+        Assert.Equal(2, Enumerable.Range(0, menu.numChildren).Select(menu.GetChildAt).Count(o => o.group == slots && o.visible));
         Assert.Empty(EngineLoop.Errors);
     }
 
