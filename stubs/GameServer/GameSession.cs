@@ -75,7 +75,11 @@ namespace GameServer
             client.EnterGameResponse(res);
             if (character != null)
             {
-                foreach (string m in state.RollMessages) client.RollMessage(new RollMessage { Message = m, Times = 1 });
+                foreach (string m in state.RollMessages)
+                {
+                    Console.WriteLine("game: roll message " + m);
+                    client.RollMessage(new RollMessage { Message = m, Times = 1 });
+                }
             }
         }
 
