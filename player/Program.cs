@@ -5,7 +5,8 @@
 //   wait N                                            lets N seconds of game time pass
 //   hold KEY N                                        holds a key down for N seconds (a long press)
 //   type TEXT                                         puts TEXT into the focused text input (the on-screen
-//                                                     keyboard); `type` alone empties it
+//                                                     keyboard), which then loses the focus as the keyboard
+//                                                     closes; `type` alone empties it
 // After each line the loop runs on in simulated time until the screen is idle (and no server reply is awaited).
 // `Player test` opens the second scene (src/test) instead of the main one. GAME_PLATFORM names the
 // Application.platform the game sees (a RuntimePlatform name, e.g. WindowsPlayer; default Android).
@@ -95,6 +96,7 @@ public static class Player
                 if (GRoot.inst.focus != null)
                 {
                     GRoot.inst.focus.text = line.Length > 4 ? line.Substring(5) : string.Empty;
+                    GRoot.inst.focus = null;
                 }
                 EngineLoop.RunUntilIdle();
             }

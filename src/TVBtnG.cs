@@ -147,9 +147,8 @@ public class TVBtnG : MonoBehaviour {
             }
         }
         if (btntype == btnType.INPUT) {
-            // INPUT buttons need a child named "title" that is a text input; otherwise inputfield
-            // is null here.
-            GTextInput inputfield = gobj.asCom.GetChild("title").asTextInput;
+            // An INPUT button is a text input itself, or a component whose "title" child is one.
+            GTextInput inputfield = gobj.asTextInput ?? gobj.asCom.GetChild("title").asTextInput;
             inputfield.focusable = true;
             inputfield.RequestFocus();
         }

@@ -17,7 +17,7 @@ public class StartTests
     }
 
     [Fact]
-    public void TheTestSceneOpensItsHeroPanelFromN1()
+    public void TheTestSceneOpensItsHeroPanelFromN1AndItsNameInputTakesTheFocus()
     {
         TestGame.Open(TestGame.NewDir(), true);
         Assert.True(test.StartMenu.GetInstance().IsShow());
@@ -25,5 +25,9 @@ public class StartTests
         EngineLoop.RunUntilIdle();
         Assert.Empty(EngineLoop.Errors);
         Assert.True(test.HeroPanel.GetInstance().IsShow());
+        EngineLoop.PressKey(KeyCode.DownArrow);
+        EngineLoop.RunUntilIdle();
+        Assert.Empty(EngineLoop.Errors);
+        Assert.Same(test.HeroPanel.GetInstance().gcom.GetChild("n7"), GRoot.inst.focus);
     }
 }

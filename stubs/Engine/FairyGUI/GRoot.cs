@@ -17,8 +17,21 @@ namespace FairyGUI
     public class GRoot : GComponent
     {
         static GRoot _inst;
-        // The text input that has the keyboard focus.
-        public GTextInput focus { get; internal set; }
+        // The text input that has the keyboard focus. Setting it (null: none, as when the on-screen keyboard
+        // closes) tells the input that had it onFocusOut and the new one onFocusIn.
+        GTextInput _focus;
+        public GTextInput focus
+        {
+            get { return _focus; }
+            set
+            {
+                if (_focus == value) return;
+                GTextInput old = _focus;
+                _focus = value;
+                old?.onFocusOut.Call();
+                value?.onFocusIn.Call();
+            }
+        }
 
         // Which object has the remote's focus, for Print(). Default: the game's
         // UIControlG.NowShowControlUITV.nowBtn.gobj, read by name (the game's types are not known here).

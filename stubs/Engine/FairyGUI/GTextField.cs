@@ -64,11 +64,7 @@ namespace FairyGUI
         // Takes the keyboard focus: the input that had it hears onFocusOut, this one onFocusIn.
         public void RequestFocus()
         {
-            if (!focusable || focused) return;
-            GTextInput old = GRoot.inst.focus;
-            GRoot.inst.focus = this;
-            old?.onFocusOut.Call();
-            onFocusIn.Call();
+            if (focusable) GRoot.inst.focus = this;
         }
     }
 
