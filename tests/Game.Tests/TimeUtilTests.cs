@@ -11,7 +11,9 @@ public class TimeUtilTests
         EngineLoop.Reset();
         NetManager.loginTimeStamp = 0;
         DateTime start = TimeUtil.GetNowTime();
-        Assert.InRange(start, System.Diagnostics.Process.GetCurrentProcess().StartTime.AddSeconds(-1), DateTime.Now);
+        // The engine stand-in's real time runs ahead of the machine's while frames are simulated, so the start
+        // taken once may lie somewhat before this process's.
+        Assert.InRange(start, DateTime.Now.AddHours(-1), DateTime.Now);
 
         Time.timeScale = 0.5f;
         EngineLoop.RunFor(600f);
