@@ -7,6 +7,9 @@
 //   type TEXT                                         puts TEXT into the focused text input (the on-screen
 //                                                     keyboard), which then loses the focus as the keyboard
 //                                                     closes; `type` alone empties it
+//   click NAME                                        a pointer click on the topmost shown, touchable object named
+//                                                     NAME: a text input takes the focus, anything else gets the
+//                                                     click a TV button's OK gives it
 // After each line the loop runs on in simulated time until the screen is idle (and no server reply is awaited).
 // `Player test` opens the second scene (src/test) instead of the main one. GAME_PLATFORM names the
 // Application.platform the game sees (a RuntimePlatform name, e.g. WindowsPlayer; default Android).
@@ -54,6 +57,56 @@ public static class Player
         SceneManager.LoadScene(0);
     }
 
+    /// <summary>A pointer click on the topmost shown, touchable object of that name; false when the screen has none.</summary>
+    public static bool Click(string name)
+    {
+        GObject target = Topmost(GRoot.inst, name);
+        if (target == null)
+        {
+            return false;
+        }
+        try
+        {
+            if (target is GTextInput input)
+            {
+                input.RequestFocus();
+            }
+            else
+            {
+                target.asButton?.FireClick(false);
+                target.onClick.Call();
+            }
+        }
+        catch (Exception e)
+        {
+            EngineLoop.Report(e);
+        }
+        return true;
+    }
+
+    // Children are drawn in order, each over its parent and the siblings before it: the last match is on top.
+    // A hidden or untouchable object hides its children from the pointer too.
+    static GObject Topmost(GComponent parent, string name)
+    {
+        GObject found = null;
+        foreach (GObject child in parent.GetChildren())
+        {
+            if (!child.displayObject.gameObject.activeSelf || child.alpha <= 0 || !child.touchable)
+            {
+                continue;
+            }
+            if (child.name == name)
+            {
+                found = child;
+            }
+            if (child is GComponent com)
+            {
+                found = Topmost(com, name) ?? found;
+            }
+        }
+        return found;
+    }
+
     public static void Main(string[] args)
     {
         Application.QuitHandler = () => Environment.Exit(0);
@@ -99,6 +152,17 @@ public static class Player
                     GRoot.inst.focus = null;
                 }
                 EngineLoop.RunUntilIdle();
+            }
+            else if (words[0] == "click" && words.Length > 1)
+            {
+                if (Click(words[1]))
+                {
+                    EngineLoop.RunUntilIdle();
+                }
+                else
+                {
+                    Console.WriteLine("no shown, touchable " + words[1] + " on the screen");
+                }
             }
             else if (Enum.TryParse(words[0], out KeyCode key))
             {

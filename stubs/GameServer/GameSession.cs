@@ -32,7 +32,16 @@ namespace GameServer
             while ((frame = StandInServer.ReadFrame(socket)) != null)
             {
                 Message msg = ProtoSerializer.Deserialize<Message>(frame);
-                lock (state) invoker.Invoke(this, msg.Method, msg.Argument ?? new byte[0]);
+                try
+                {
+                    lock (state) invoker.Invoke(this, msg.Method, msg.Argument ?? new byte[0]);
+                }
+                catch (InvalidOperationException e)
+                {
+                    // Not served in the session's state: the session ends (the connection closes).
+                    Console.WriteLine("game: " + account + ": " + e.Message + " Connection closed.");
+                    return;
+                }
             }
         }
 
@@ -49,7 +58,7 @@ namespace GameServer
             GameLoginResponse res = new GameLoginResponse
             {
                 Success = true,
-                GameRule = new GameRuleData { MaxCharacterCount = 1, AddictionCategory = GameAddictionCategory.Account },
+                GameRule = new GameRuleData { MaxCharacterCount = state.MaxCharacterCount, AddictionCategory = GameAddictionCategory.Account },
                 Account = new AccountData { PayMoneyOfDay = 0, PayMoneyOfMonth = 0 },
                 User = new UserData { PayMoneyOfDay = 0, PayMoneyOfMonth = 0 }
             };
@@ -88,8 +97,10 @@ namespace GameServer
             character.Data.Name = req.Name;
         }
 
+        // Before a character has entered, the session waits for NewCharacter or EnterGame and serves no entity.
         GameEntityData Store(GameEntityData e)
         {
+            if (character == null) throw new InvalidOperationException(e.Name + " sent before entering the game.");
             GameEntityData old;
             e.Id = character.Entities.TryGetValue(e.Name, out old) ? old.Id : state.NextId();
             character.Entities[e.Name] = e;

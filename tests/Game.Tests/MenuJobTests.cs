@@ -24,6 +24,20 @@ public class MenuJobTests
     }
 
     [Fact]
+    public void TheTestButtonOpensTestPanelAndBackClosesIt()
+    {
+        TestGame.Menu();
+        Assert.True(Player.Click("TestBtn"));
+        EngineLoop.RunUntilIdle();
+        Assert.True(TestPanel.GetInstance().IsShow());
+        EngineLoop.PressKey(KeyCode.Escape);
+        EngineLoop.RunUntilIdle();
+        Assert.False(TestPanel.GetInstance().IsShow());
+        Assert.True(MainMenu.GetInstance().IsShow());
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
     public void ASummonForCoinsAddsAHeroAndTakesThePrice()
     {
         GameManager gm = TestGame.Menu();

@@ -22,7 +22,60 @@ public class OnlineTests
             EngineLoop.Frame();
             System.Threading.Thread.Sleep(5);
         }
-        Assert.True(done());
+        Assert.True(done(), FairyGUI.GRoot.inst.Print() + string.Join("\n", EngineLoop.Errors));
+    }
+
+    // The game started online on a new save against the server: its config has come and the announcements are up.
+    static GameManager StartOnline(StandInServer server)
+    {
+        WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + server.HttpPort);
+        Environment.SetEnvironmentVariable("GSDK_INTERNAL", "0");
+        EngineLoop.Reset();
+        EngineLoop.ProjectRoot = TestGame.Root();
+        EngineLoop.PersistentDataPath = TestGame.NewDir();
+        Player.Start(false);
+        EngineLoop.RunUntilIdle();
+        GameManager gm = GameManager.GetInstance();
+        Assert.Equal(GameNetType.INTERNET, gm.gamenettype);
+        RunUntil(() => NetManager.loginIP == "127.0.0.1" && gm.AnnounceList.Count > 0 && AnnoucePanel.GetInstance().IsShow());
+        return gm;
+    }
+
+    [Fact]
+    public void TheStartPanelsLogButtonOpensLogPanelWhichListsTheLog()
+    {
+        using (StandInServer server = StandInServer.Start(0, 0, 0))
+        {
+            StartOnline(server);
+            EngineLoop.PressKey(KeyCode.Escape);
+            EngineLoop.RunUntilIdle();
+            Assert.True(Player.Click("log"));
+            EngineLoop.RunUntilIdle();
+            Assert.True(LogPanel.GetInstance().IsShow());
+            // The WeChat login logs its steps.
+            EngineLoop.PressKey(KeyCode.Return);
+            RunUntil(() => LogPanel.GetInstance().gcom.GetChild("list").asList.numChildren > 0);
+            Assert.Empty(EngineLoop.Errors);
+        }
+    }
+
+    [Fact]
+    public void AWeChatLoginWhenTheRuleAllowsTwoCharactersListsTheCharacterAndAnEmptySlot()
+    {
+        using (StandInServer server = StandInServer.Start(0, 0, 0))
+        {
+            server.State.MaxCharacterCount = 2;
+            long id = server.State.NewCharacter("wx_player1", "First").Data.Id;
+            StartOnline(server);
+            EngineLoop.PressKey(KeyCode.Escape);
+            EngineLoop.RunUntilIdle();
+            EngineLoop.PressKey(KeyCode.Return);
+            RunUntil(() => CharacterListPanel.GetInstance().IsShow());
+            FairyGUI.GList slots = CharacterListPanel.GetInstance().gcom.GetChild("n2").asList;
+            Assert.Equal(2, slots.numChildren);
+            Assert.Equal("ID:" + id, slots.GetChildAt(0).asCom.GetChild("time").text);
+            Assert.Equal(0, slots.GetChildAt(1).asCom.GetController("c1").selectedIndex);
+        }
     }
 
     [Fact]
@@ -30,16 +83,7 @@ public class OnlineTests
     {
         using (StandInServer server = StandInServer.Start(0, 0, 0))
         {
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + server.HttpPort);
-            Environment.SetEnvironmentVariable("GSDK_INTERNAL", "0");
-            EngineLoop.Reset();
-            EngineLoop.ProjectRoot = TestGame.Root();
-            EngineLoop.PersistentDataPath = TestGame.NewDir();
-            Player.Start(false);
-            EngineLoop.RunUntilIdle();
-            GameManager gm = GameManager.GetInstance();
-            Assert.Equal(GameNetType.INTERNET, gm.gamenettype);
-            RunUntil(() => NetManager.loginIP == "127.0.0.1" && gm.AnnounceList.Count > 0);
+            GameManager gm = StartOnline(server);
 
             // Upload a cloud save for the WeChat account the SDK stand-in signs in, then list it.
             string account = "wx_player1";

@@ -169,7 +169,7 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Report(e.InnerException); }
         }
 
-        internal static void Report(Exception e)
+        public static void Report(Exception e)
         {
             Errors.Add(e);
             Console.Error.WriteLine("[exception] " + e);
