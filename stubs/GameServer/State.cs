@@ -27,9 +27,9 @@ namespace GameServer
         public readonly Dictionary<string, List<Character>> Accounts = new Dictionary<string, List<Character>>();
         public readonly Dictionary<string, string> AccountIds = new Dictionary<string, string>();
         public readonly List<CloudSave> CloudSaves = new List<CloudSave>();
-        // The roll messages (scrolling announcements) pushed to a player entering the game.
         // The game rule's most characters an account may have (login answers it).
         public int MaxCharacterCount = 1;
+        // The roll messages (scrolling announcements) pushed to a player entering the game.
         public readonly List<string> RollMessages = new List<string> { "欢迎来到本地服务器，新角色请查收邮件中的见面礼！" };
 
         public long NextId() { return ++nextId; }

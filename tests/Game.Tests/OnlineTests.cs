@@ -25,7 +25,8 @@ public class OnlineTests
         Assert.True(done(), FairyGUI.GRoot.inst.Print() + string.Join("\n", EngineLoop.Errors));
     }
 
-    // The game started online on a new save against the server: its config has come and the announcements are up.
+    // The game started online on a new save against the server: its config has come, and Back has closed the
+    // announcements that came up first.
     static GameManager StartOnline(StandInServer server)
     {
         WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + server.HttpPort);
@@ -38,6 +39,8 @@ public class OnlineTests
         GameManager gm = GameManager.GetInstance();
         Assert.Equal(GameNetType.INTERNET, gm.gamenettype);
         RunUntil(() => NetManager.loginIP == "127.0.0.1" && gm.AnnounceList.Count > 0 && AnnoucePanel.GetInstance().IsShow());
+        EngineLoop.PressKey(KeyCode.Escape);
+        EngineLoop.RunUntilIdle();
         return gm;
     }
 
@@ -47,8 +50,6 @@ public class OnlineTests
         using (StandInServer server = StandInServer.Start(0, 0, 0))
         {
             StartOnline(server);
-            EngineLoop.PressKey(KeyCode.Escape);
-            EngineLoop.RunUntilIdle();
             Assert.True(Player.Click("log"));
             EngineLoop.RunUntilIdle();
             Assert.True(LogPanel.GetInstance().IsShow());
@@ -67,8 +68,6 @@ public class OnlineTests
             server.State.MaxCharacterCount = 2;
             long id = server.State.NewCharacter("wx_player1", "First").Data.Id;
             StartOnline(server);
-            EngineLoop.PressKey(KeyCode.Escape);
-            EngineLoop.RunUntilIdle();
             EngineLoop.PressKey(KeyCode.Return);
             RunUntil(() => CharacterListPanel.GetInstance().IsShow());
             FairyGUI.GList slots = CharacterListPanel.GetInstance().gcom.GetChild("n2").asList;
@@ -98,11 +97,8 @@ public class OnlineTests
             RunUntil(() => listed != null);
             Assert.Equal(1, JsonMapper.ToObject(listed)["data"].Count);
 
-            // The announcements came up first: Back closes them. WeChat login (the start panel's focused button):
-            // no character yet, so the cloud save (its tutorial done) is restored
-            // and a character is made with its nickname; entering uploads the eight parts.
-            EngineLoop.PressKey(KeyCode.Escape);
-            EngineLoop.RunUntilIdle();
+            // WeChat login (the start panel's focused button): no character yet, so the cloud save (its tutorial
+            // done) is restored and a character is made with its nickname; entering uploads the eight parts.
             EngineLoop.PressKey(KeyCode.Return);
             RunUntil(() => NetManager.IsLogin() && NetManager.checkDataFull() && !NetManager.HasMessageToRequest() && MainMenu.GetInstance().transform != null);
             Character character = server.State.Accounts[account].Single();
