@@ -70,6 +70,7 @@ public class CharacterListPanel : GPanelBase
 
         gcom.GetChild("accountname").asTextField.text = accountname;
 
+        listui.RemoveChildren(0, -1, true);
         List<TVBtnG> buttonlist = new List<TVBtnG>();
         // Exactly maxcount slots are made. Slots past the end of the list get null and show as
         // empty, and characters past maxcount are not shown.
