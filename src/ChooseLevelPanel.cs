@@ -219,11 +219,10 @@ public class ChooseLevelPanel : GPanelBase
             SetControllerState("c2", 1);
         }
          
-        // Every page except the target map's is hidden; in the fallback case mapid is 0, so all
-        // pages are hidden.
+        // Every page except the chosen page is hidden; in the fallback case that is page 1.
         for (int i = 0; i < mapPageList.Count; i++)
         {
-            if (i != mapid -1)
+            if (i != pagIndex -1)
             {
                 mapPageList[i].gcom.visible = false;
             }
