@@ -276,7 +276,7 @@ if ((nowBtn&&UIControl.NowShowControlUITV==this))
             { XCount++; }
         }
 
-       TVBtn [] newBtns=new TVBtn[btnSize];
+       TVBtn [] newBtns=new TVBtn[XCount * YCount];
         for (int h = 1; h <= btnSize; h++)
         {
             // This transposes a column-major list into the row-major grid. With YC = 3 and btnSize
@@ -295,7 +295,7 @@ if ((nowBtn&&UIControl.NowShowControlUITV==this))
             {
                 ho = YC;//整除的話，X的最後一個
             }
-            // The size of newBtns is btnSize, but row-major slots can reach (YC-1)*XCount +
+            // The size of newBtns is XCount * YCount, since row-major slots can reach (YC-1)*XCount +
             // XCount-1. When btnSize is not a multiple of YC, newIndex can pass btnSize - 1. For
             // example, btnSize 4 with YC 3 gives XCount 2, and h = 3 yields index 4.
             int newIndex = (ho - 1) * XCount + Count - 1;
@@ -444,9 +444,9 @@ if ((nowBtn&&UIControl.NowShowControlUITV==this))
 
         bool isDoSomething = false;
 
-        // This test dereferences backBtn with no null check, and onClickAnyKeyBtn repeats the same
-        // test.
-        if (nowBtn && nowBtn.IsAnyKey&&backBtn.activeSelf)
+        // This test requires an assigned, active backBtn, and onClickAnyKeyBtn repeats the
+        // activity test.
+        if (nowBtn && nowBtn.IsAnyKey&&backBtn&&backBtn.activeSelf)
         {
             onClickAnyKeyBtn();
             isDoSomething = true;
@@ -850,10 +850,10 @@ if ((nowBtn&&UIControl.NowShowControlUITV==this))
 			return;
 		}
 		// nowX and nowY were already moved by Judge*, and this line applies the highlight. nowBtn
-		// is dereferenced here without a null check.
+		// may be null here when the previous cell was a hole.
 		if (buttons2v!=null&&nowY  < buttons2v.GetLength(0) && nowX < buttons2v.GetLength(1) && buttons2v[nowY, nowX] && haveRegster)
 		{
-			nowBtn.Choose(false);
+			if (nowBtn) nowBtn.Choose(false);
 			nowBtn = buttons2v[nowY, nowX];
             nowBtn.Choose(true);
             timeCounting = Time.realtimeSinceStartup;
@@ -1262,13 +1262,13 @@ if ((nowBtn&&UIControl.NowShowControlUITV==this))
         }
 
         // This is a fallback for a short next row. It looks for a button to the left in the row
-        // below. The loop condition is > 0, so column 0 is never tried.
+        // below, down to column 0.
         if (!canNext && nowBtn)
         {
             int jishu = 1;
             if (nowY + 1 < buttons2v.GetLength(0))
             {
-                for (; (nowX - jishu) > 0; jishu++)
+                for (; (nowX - jishu) >= 0; jishu++)
                 {
                     if (buttons2v[nowY + 1, nowX - jishu] && buttons2v[nowY + 1, nowX - jishu].isActiveAndEnabled && buttons2v[nowY + 1, nowX - jishu].canchoose)
                     {
