@@ -465,7 +465,7 @@ public class ControlUITVG : MonoBehaviour
 
     void onClickAnyKeyBtn()
     {
-        if (nowBtn && nowBtn.IsAnyKey && backBtn.gobj.displayObject.gameObject.activeSelf == true)
+        if (nowBtn && nowBtn.IsAnyKey && backBtn != null && backBtn.gobj.displayObject.gameObject.activeSelf == true)
         {
             nowBtn.SendMessage("OnClick");
         }
@@ -495,7 +495,7 @@ public class ControlUITVG : MonoBehaviour
         }
         bool isDo = false;
         //包括结束ui（anykey）按设定操作，按键按设定操作，方向按移动操作
-        if (nowBtn && nowBtn.IsAnyKey && backBtn.gobj.displayObject.gameObject.activeSelf == true)
+        if (nowBtn && nowBtn.IsAnyKey && backBtn != null && backBtn.gobj.displayObject.gameObject.activeSelf == true)
         {
             onClickAnyKeyBtn();
             isDo = true;
@@ -931,7 +931,10 @@ public class ControlUITVG : MonoBehaviour
                 // analog repeat and the 0.2 s input gate.
                 if (buttons2v[nowY, nowX] && isMoved)
                 {
-                    nowBtn.Choose(false);
+                    if (nowBtn)
+                    {
+                        nowBtn.Choose(false);
+                    }
                     nowBtn = buttons2v[nowY, nowX];
                     nowBtn.Choose(true);
                     timeCounting = Time.realtimeSinceStartup;
@@ -1374,7 +1377,7 @@ public class ControlUITVG : MonoBehaviour
             int IFindAtX = 1;
             if (nowY + 1 < buttons2v.GetLength(0))
             {
-                for (; (nowX - IFindAtX) > 0; IFindAtX++)
+                for (; (nowX - IFindAtX) >= 0; IFindAtX++)
                 {
                     if (buttons2v[nowY + 1, nowX - IFindAtX]
                         && buttons2v[nowY + 1, nowX - IFindAtX].isActiveAndEnabled && buttons2v[nowY + 1, nowX - IFindAtX].canchoose)
