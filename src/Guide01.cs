@@ -69,7 +69,7 @@ public class Guide01 : GPanelBase
         if (typer.finish)
         {
             // Past the last page, offline play hides the final button and opens NamePanel, while
-            // INTERNET play closes the panel and falls through.
+            // INTERNET play closes the panel and returns.
             if ((guideIndex) >= controls.Count)
             {
                 if (!GameManager.GetInstance().gamenettype.Equals(GameNetType.INTERNET))
@@ -82,6 +82,7 @@ public class Guide01 : GPanelBase
                 {
                     Show(false);
                     GameManager.GetInstance().CheckGuide();
+                    return;
                 }
                 
                 
