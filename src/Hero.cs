@@ -161,7 +161,7 @@ public class Hero : Role
 
             if (relive == false)
             {
-                if (hpslider != null)
+                if (hpslider != null && candead)
                 {
                     hpslider.Dispose();
                 }

@@ -207,7 +207,7 @@ public class Monster : Role
 
             if (relive == false)
             {
-                if (hpslider != null)
+                if (hpslider != null && candead)
                 {
                     hpslider.Dispose();
                     // Clear the panel's boss bar reference so the disposed bar is not used again.
