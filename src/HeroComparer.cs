@@ -79,7 +79,7 @@ public class HeroComparerTeam : IComparer<HeroSave>
     public int Compare(HeroSave a, HeroSave b)
     {
         // Reference check so a hero compared with itself returns 0; the rest of this comparer
-        // never returns 0.
+        // returns 0 only for equal places with equal quality.
         if(a == b)
         {
             return 0;
@@ -94,18 +94,26 @@ public class HeroComparerTeam : IComparer<HeroSave>
         {
             return 1;
         }
-        // Equal places are split by quality alone, and equal quality gives -1 both ways, so the
-        // ordering is not consistent for ties.
+        // Equal places are split by quality alone, and equal quality compares as 0; different
+        // nonzero places are ordered by place, smaller first.
         if (aplace == bplace)//一样
         {
             if (aheroinfo.quality < bheroinfo.quality)
             {
                 return 1;
             }
+            else if (aheroinfo.quality == bheroinfo.quality)
+            {
+                return 0;
+            }
             else
             {
                 return -1;
             } 
+        }
+        else if (aplace != 0 && bplace != 0)
+        {
+            return aplace.CompareTo(bplace);
         }
         else
         {
