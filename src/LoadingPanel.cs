@@ -165,8 +165,9 @@ public class LoadingPanel : GPanelBase
 
     private void Refresh()
     {
-        if (loadingHeroIndex.Count == 0)
+        if (loadingHeroIndex.Count <= 4)
         {
+            loadingHeroIndex.Clear();
             foreach (HeroInfo hero in GameManager.GetInstance().localdata.herolist)
             {
                 loadingHeroIndex.Add(hero.id);
