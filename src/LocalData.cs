@@ -711,7 +711,7 @@ public class LocalData
                     else
                     {
                         reward.type = RewardType.NULL;
-                        break;
+                        continue;
                     }
                 }
                 if (reward.type != RewardType.NULL)
@@ -771,7 +771,7 @@ public class LocalData
                     else
                     {
                         reward.type = RewardType.NULL;
-                        break;
+                        continue;
                     }
                 }
                 if (reward.type != RewardType.NULL)
