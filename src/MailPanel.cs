@@ -227,7 +227,6 @@ public class MailPanel : GPanelBase
         GComponent g = UIPackage.CreateObjectFromURL(list.defaultItem).asCom;
         item.Init(g);
         item.Refresh(data);
-        buttons.Add(item.AddTvBtnG());
 
         // A newly created mail is added at the top of both the GList and itemlist so the two stay
         // index-aligned.
