@@ -872,8 +872,8 @@ public class NetManager
         else
         {
             DateTime login_time = ConvertLongToDateTime(loginTimeStamp);
-            // This throws for 29 Feb when the target year is not a leap year.
-            DateTime birth_time = new DateTime(login_time.Year - age, login_time.Month, login_time.Day);
+            // 29 Feb maps to 28 Feb when the target year is not a leap year.
+            DateTime birth_time = login_time.Date.AddYears(-age);
             return ConvertDateTimeToLong(birth_time);
         }
     }
