@@ -134,7 +134,11 @@ public class RankBoxPanel : GPanelBase
         // Highest rank is updated after granting, so the title and skin below use the new value.
         GameManager.GetInstance().savedata.SetHighestRank();
 
-        // With no reward process the panel is not shown, but the skin is still set.
+        // With no reward process the panel is not shown and nothing more is set.
+        if (process.Count == 0)
+        {
+            return;
+        }
         if (process.Count > 0)
         {
             rewardProcess = process;
