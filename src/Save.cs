@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
 using System;
+using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -553,9 +554,9 @@ public class ServerSaveData
 		HttpLoadingPanel.GetInstance().Show(true);
 		testHttp.GetInstance().Post(url, param, (string result)=>{
 			Debug.Log("删除存档结果"+result);
+			resultAct(result);
 			if(!result.Equals("Error"))
 			{
-				resultAct(result);
 				JsonData res = JsonMapper.ToObject(result);
 				if(!((int)res["status"]==0))
 				{
@@ -729,7 +730,7 @@ public class ServerSaveData
 		string para = string.Empty;
 		foreach(KeyValuePair<string, string> d in dic)
 		{
-			para = para+d.Key+"="+d.Value+"&";
+			para = para+d.Key+"="+WebUtility.UrlEncode(d.Value)+"&";
 		}
 		para=para.Remove(para.Length - 1);
 		return para;
@@ -927,6 +928,7 @@ public class Attribute
         poisonPer = 0;
         attPer = defPer = speedPer = 0;
         critalPer = 0;
+        critalDmgPer = 0;
         reduceDmgPer = 0;
         skillUpPer = 0;
 		freeskillPer = 0;

@@ -18,7 +18,6 @@ namespace GameServer
     {
         readonly StandInServer server;
         State State { get { return server.State; } }
-        static readonly string[] BodyKeys = { "gameid", "account", "device", "name", "data", "key", "timestamp", "token", "newaccount" };
 
         public HttpServices(StandInServer server) { this.server = server; }
 
@@ -39,10 +38,8 @@ namespace GameServer
                     read += n;
                 }
                 Uri uri = new Uri(new Uri("http://localhost/"), requestLine[1]);
-                Dictionary<string, string> query = uri.Query.TrimStart('?').Split('&', StringSplitOptions.RemoveEmptyEntries)
-                    .Select(p => p.Split('=', 2)).GroupBy(p => p[0]).ToDictionary(g => g.Key, g => g.First().Length > 1 ? WebUtility.UrlDecode(g.First()[1]) : string.Empty);
                 string reply;
-                lock (State) reply = Answer(uri.AbsolutePath, query, ParseBody(Encoding.UTF8.GetString(body)));
+                lock (State) reply = Answer(uri.AbsolutePath, ParseForm(uri.Query.TrimStart('?')), ParseForm(Encoding.UTF8.GetString(body)));
                 Console.WriteLine("http: " + requestLine[0] + " " + uri.AbsolutePath);
                 byte[] bytes = Encoding.UTF8.GetBytes(reply);
                 byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: " + bytes.Length + "\r\nConnection: close\r\n\r\n");
@@ -59,20 +56,11 @@ namespace GameServer
             return sb.ToString();
         }
 
-        // The cloud save body is k=v&.. without URL encoding, so a value (the save JSON) may itself hold '&':
-        // a piece starts a new field only when it begins with one of the keys the client sends.
-        static Dictionary<string, string> ParseBody(string body)
+        // A query or an application/x-www-form-urlencoded body: k=v&.., each value URL encoded.
+        static Dictionary<string, string> ParseForm(string form)
         {
-            Dictionary<string, string> form = new Dictionary<string, string>();
-            string last = null;
-            foreach (string piece in body.Split('&'))
-            {
-                int eq = piece.IndexOf('=');
-                string key = eq > 0 ? piece.Substring(0, eq) : null;
-                if (key != null && BodyKeys.Contains(key)) form[last = key] = piece.Substring(eq + 1);
-                else if (last != null) form[last] += "&" + piece;
-            }
-            return form;
+            return form.Split('&', StringSplitOptions.RemoveEmptyEntries)
+                .Select(p => p.Split('=', 2)).GroupBy(p => p[0]).ToDictionary(g => g.Key, g => g.First().Length > 1 ? WebUtility.UrlDecode(g.First()[1]) : string.Empty);
         }
 
         string Answer(string path, Dictionary<string, string> q, Dictionary<string, string> form)

@@ -87,7 +87,8 @@ public class OnlineTests
             // Upload a cloud save for the WeChat account the SDK stand-in signs in, then list it.
             string account = "wx_player1";
             gm.savedata.SetSaveAccount(account);
-            gm.savedata.SetNickName("Cloud");
+            // The form body holds the save: a nickname with '&' and '+' comes back whole.
+            gm.savedata.SetNickName("Cloud&Co+");
             for (int i = 0; i < gm.savedata.account.guide.Count; i++) gm.savedata.account.guide[i] = 1;
             string added = null, listed = null;
             ServerSaveData.GetInstance().AddSaveData(r => added = r);
@@ -102,7 +103,7 @@ public class OnlineTests
             EngineLoop.PressKey(KeyCode.Return);
             RunUntil(() => NetManager.IsLogin() && NetManager.checkDataFull() && !NetManager.HasMessageToRequest() && MainMenu.GetInstance().transform != null);
             Character character = server.State.Accounts[account].Single();
-            Assert.Equal("Cloud", character.Data.Name);
+            Assert.Equal("Cloud&Co+", character.Data.Name);
             Assert.Equal(NetManager.namelist.OrderBy(n => n), character.Entities.Keys.OrderBy(n => n));
             Assert.Empty(server.State.CloudSaves);
             // The server's roll message scrolls over the main menu.
