@@ -198,7 +198,7 @@ public class SaveDetailPanel : GPanelBase {
 
             // A status of 0 reloads the menus. A non-zero status is taken to mean the count was
             // already raised by a reconnect, so it reloads only when the save came from this
-            // device.
+            // device. A failed request reloads too, as the local save is already replaced.
             ServerSaveData.GetInstance().Mark(markresult => {
                 if (!markresult.Equals("Error"))
                 {
@@ -220,6 +220,7 @@ public class SaveDetailPanel : GPanelBase {
                 else
                 {
                     UnityEngine.Debug.LogError("网络故障！增加回档次数失败！");
+                    Reload();
                 }
             });
 
