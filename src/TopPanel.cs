@@ -88,11 +88,11 @@ public class TopPanel : GPanelBase
 	/// <summary>
 	/// The player's place is the index of the first rival whose rank value is below myRank, plus
 	/// one. Example: rival ranks 9, 7, 5 with myRank 6 gives rank 3. If no rival is lower, the
-	/// player goes last at ranklist.Count.
+	/// player goes last at ranklist.Count + 1.
 	/// </summary>
 	public void Refresh (string myname, int myRank)
 	{
-		int rank = ranklist.Count;
+		int rank = ranklist.Count + 1;
 		for (int i = 0; i < ranklist.Count; i++) {
 			if (myRank > ranklist [i].rank) {
 				rank = i + 1;
