@@ -157,12 +157,12 @@ public class TrainReadyPanel : GPanelBase
             }
         }
 
-        // All four slots read monsterList[i], so this relies on at least four monsters having been
-        // collected.
+        // All four slots are filled; with fewer than four monsters collected, they repeat in
+        // order.
         itemlistObj.numItems = 4;
         for (int i = 0; i < itemlistObj.numItems; i++)
         {
-            MonsterInfo info = monsterList[i];
+            MonsterInfo info = monsterList[i % monsterList.Count];
             GObject obj = itemlistObj.GetChildAt(i);
             // Width is measured once and includes the 10 px gap used when items wrap.
             if (itemWidth == 0) { itemWidth = obj.actualWidth + 10; }
