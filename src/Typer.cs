@@ -87,17 +87,20 @@ public class Typer : MonoComponent
 			if (i < typer.Length)
 			{
 				// A <...> tag is copied in a single step, so an image appears at once instead of
-				// character by character. A '<' with no closing '>' runs past the end of the
-				// array.
+				// character by character. A '<' with no closing '>' copies the rest of the
+				// text.
 				if (typer[i].Equals('<'))
 				{
-					while (!typer[i].Equals('>'))
+					while (i < typer.Length && !typer[i].Equals('>'))
 					{
 						builder.Append(typer[i]);
 						textField.text = builder.ToString();
 						i++;
 					}
-					builder.Append(typer[i]);
+					if (i < typer.Length)
+					{
+						builder.Append(typer[i]);
+					}
 					textField.text = builder.ToString();
 					i++;
 					timer = Time.realtimeSinceStartup;
@@ -174,11 +177,7 @@ public class Typer : MonoComponent
 			}
 			else
 			{
-				// The callback runs before finish becomes true.
-				if (finishAction != null)
-				{
-					finishAction();
-				}
+				// The callback runs after finish becomes true.
 				startType = false;
 				finish = true;
 				if (continueBtn != null)
@@ -191,6 +190,10 @@ public class Typer : MonoComponent
 					{
 						continueBtn.alpha = 1f;
 					}
+				}
+				if (finishAction != null)
+				{
+					finishAction();
 				}
 			}
 		}
