@@ -167,6 +167,8 @@ public class UIControlG : PanelBase
                         controlList.RemoveAt(ii);
                         if (controlList.Count == 0)
                         {
+                            NowShowControlUITV = null;
+                            ChooseBtn(null);
                             break;
                         }
 
@@ -303,7 +305,7 @@ public class UIControlG : PanelBase
         ControlUITVG wctrlg = obj.GetComponent<ControlUITVG>();
 
         // A panel without buttons leaves the stack and focus untouched.
-        if (wctrlg.buttons.Count == 0)
+        if (!wctrlg || wctrlg.buttons.Count == 0)
         {
             return;
         }
