@@ -49,7 +49,7 @@ public class UIManager : MonoBehaviour {
     public void RefershAccount() {//角色相关数据发生改变
         // Walks backwards so RemoveAt does not skip the entry that shifts into the removed slot.
         for (int i = accountlist.Count - 1; i >= 0; i--) {
-            if (accountlist[i].transform != null) {
+            if (accountlist[i] != null) {
                 accountlist[i].Refresh();
             } else {
                 accountlist.RemoveAt(i);
