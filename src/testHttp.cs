@@ -272,6 +272,11 @@ public class testHttp
             GetInstance().Get(url, (string doc) =>
             {
                 Debug.Log(" getsave doc:" + doc);
+                if (doc.Equals("Error"))
+                {
+                    backAction(returndate);
+                    return;
+                }
                 JsonData jsondate = JsonMapper.ToObject(doc);
                 int staut = (int)jsondate["status"];
                 if (staut == 1)//"status":1
@@ -367,6 +372,11 @@ public class testHttp
             Get(url, (string doc) =>
             {
                 Debug.Log("CreateNewCharacter doc:" + doc);
+                if (doc.Equals("Error"))
+                {
+                    backAction(returndate);
+                    return;
+                }
                 JsonData jsondate = JsonMapper.ToObject(doc);
                 int staut = (int)jsondate["status"];
                 returndate["staut"] = staut;
