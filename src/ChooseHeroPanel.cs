@@ -84,9 +84,9 @@ public class ChooseHeroPanel : GPanelBase
         controlUITVG.refreshButtonsTable(btns, heroFullCount, heroFullCount, 1, 0, 0);
 
         //添加场景背景
-        GameObject s1 = GameObject.Instantiate(UnityEngine.Resources.Load("hylm/scene/scene1")) as GameObject;
-        GoWrapper s2 = new GoWrapper(s1);
-        gcom.GetChild("back").asGraph.SetNativeObject(s2);
+        GameObject scene = GameObject.Instantiate(UnityEngine.Resources.Load("hylm/scene/scene1")) as GameObject;
+        GoWrapper wrapper = new GoWrapper(scene);
+        gcom.GetChild("back").asGraph.SetNativeObject(wrapper);
 
        
     }

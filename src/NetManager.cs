@@ -120,8 +120,8 @@ public class NetManager
     {
         // A null or empty Account always counts as logged out, even after Login() has set the
         // flag.
-        bool name = Account != null && !Account.Equals(string.Empty);
-        return name && _isLogin;
+        bool hasAccount = Account != null && !Account.Equals(string.Empty);
+        return hasAccount && _isLogin;
     }
 
 

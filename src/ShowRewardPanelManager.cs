@@ -310,7 +310,7 @@ public class ShowAllRewardManager : GPanelBase
     {
         base.Init(c);
         this.needRemovePackage = true;
-        ControlUITVG component = c.displayObject.gameObject.AddComponent<ControlUITVG>();
+        ControlUITVG control = c.displayObject.gameObject.AddComponent<ControlUITVG>();
         this.iconGraph = this.gcom.GetChild("icon");
         GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("hylm/box")) as GameObject;
         this.boxSkeleton = gameObject.GetComponent<SkeletonAnimation>();
@@ -636,15 +636,15 @@ public class StageEquipPanel : GPanelBase
     public override void Init(GComponent c)
     {
         base.Init(c);
-        ControlUITVG component = c.displayObject.gameObject.AddComponent<ControlUITVG>();
+        ControlUITVG control = c.displayObject.gameObject.AddComponent<ControlUITVG>();
         GObject child = c.GetChild("CloseBtn");
         child.onClick.Add(new EventCallback0(this.onbackBtn));
-        component.backBtn = UIManager.GetInstance().AddTvBtnG(child);
+        control.backBtn = UIManager.GetInstance().AddTvBtnG(child);
         this.rewardItem = new RewardItem();
         this.rewardItem.Init(c.GetChild("Item").asCom);
         List<TVBtnG> tVBtnGs = new List<TVBtnG>();
-        tVBtnGs.Add(component.backBtn);
-        component.refreshButtonsTable(tVBtnGs, tVBtnGs.Count, 1, 1, 0, 0);
+        tVBtnGs.Add(control.backBtn);
+        control.refreshButtonsTable(tVBtnGs, tVBtnGs.Count, 1, 1, 0, 0);
         this.mono = c.displayObject.gameObject.AddComponent<MonoComponent>();
     }
 

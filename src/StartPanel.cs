@@ -79,8 +79,8 @@ public class StartPanel : GPanelBase
 
         gcom.GetChild("channel").asTextField.text = GSDK.Instance.GSDKChannelName + GSDK.Instance.PackageVersionName;
         //特效
-        GameObject obj_405 = UnityEngine.Object.Instantiate(Resources.Load("hylm/fx/startfx")) as GameObject;
-        GoWrapper wrapper = new GoWrapper(obj_405);
+        GameObject startfx = UnityEngine.Object.Instantiate(Resources.Load("hylm/fx/startfx")) as GameObject;
+        GoWrapper wrapper = new GoWrapper(startfx);
         gcom.GetChild("fx").asGraph.SetNativeObject(wrapper);
 
         if (GSDK.Instance.GSDKChannelName != "konkaTV")

@@ -124,13 +124,13 @@ public class StrongPanel : GPanelBase
 			price = 240;
 		}
 		gcom.GetChild("price").text = price + "";
-		GameObject val = Object.Instantiate(Resources.Load("hylm/hero0" + heroInfo.id)) as GameObject;
-		SkeletonAnimation component = val.transform.Find("skeleton").GetComponent<SkeletonAnimation>();
-		((Component)component).transform.localScale = new Vector3(120f, 120f, 120f);
-		component.state.SetAnimation(0, "idle", loop: true);
-		GoWrapper nativeObject = new GoWrapper(((Component)component).gameObject);
-		gcom.GetChild("icon").asGraph.SetNativeObject(nativeObject);
-		Object.Destroy(val);
+		GameObject hero = Object.Instantiate(Resources.Load("hylm/hero0" + heroInfo.id)) as GameObject;
+		SkeletonAnimation skeleton = hero.transform.Find("skeleton").GetComponent<SkeletonAnimation>();
+		skeleton.transform.localScale = new Vector3(120f, 120f, 120f);
+		skeleton.state.SetAnimation(0, "idle", loop: true);
+		GoWrapper wrapper = new GoWrapper(skeleton.gameObject);
+		gcom.GetChild("icon").asGraph.SetNativeObject(wrapper);
+		Object.Destroy(hero);
 	}
 
 	public override void Show(bool b)
