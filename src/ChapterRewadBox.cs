@@ -47,7 +47,6 @@ public class ChapterRewadBox : GPanelBase
         reward = _reward;
         chaptersave = _chaptersave;
 
-        ChapterInfo chapterinfo = chaptersave.GetInfo();
         if (reward.type == RewardType.Coin)
         {
             rewardobj.text = "<img src='ui://Lib/UI_ZJM_jb' width='25' height='25'/>X"+reward.count;

@@ -920,7 +920,7 @@ public class GameManager : MonoBehaviour
             }
         }
         
-        return Mathf.FloorToInt((float)finishstep / (float)totalstep*100f);
+        return Mathf.FloorToInt((float)finishstep / totalstep*100f);
     } 
 
     /// <summary>

@@ -143,7 +143,7 @@ public class Guide02 : GPanelBase
                 timeScale = Time.timeScale;
                 Time.timeScale = 0;
                 action = GoOnBattle;
-                GameObject fx = UnityEngine.Object.Instantiate(Resources.Load("hylm/fx/sp_fire") as GameObject) as GameObject;
+                GameObject fx = UnityEngine.Object.Instantiate(Resources.Load("hylm/fx/sp_fire") as GameObject);
                 GoWrapper wrapper2 = new GoWrapper(fx);
                 gcom.GetChild("power").asCom.GetChild("sp").asCom.GetChild("fx").asGraph.SetNativeObject(wrapper2);
                 showPower = false;

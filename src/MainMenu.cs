@@ -760,7 +760,7 @@ public class MainMenu : GPanelBase
 
 		// The prefab is only a source. The skeleton is wrapped in a GoWrapper and the instance is
 		// then destroyed, so "hp" is moved under the skeleton first to keep it.
-		GameObject obj = Object.Instantiate(Resources.Load<GameObject>("hylm/" + n)) as GameObject;
+		GameObject obj = Object.Instantiate(Resources.Load<GameObject>("hylm/" + n));
 		SkeletonAnimation s = obj.transform.Find("skeleton").GetComponent<SkeletonAnimation>();
         obj.transform.Find("hp").parent = s.transform;
 

@@ -323,7 +323,6 @@ public class NetManager
     private static void Connection_Disconnected(object sender)
     {
         DebuggerTest.Log("服务器断开连接");
-        Connection connection = (Connection)sender;
         // Messages held for replay are dropped when a link closes. The reconnect prompt refills
         // tempQue from the live queues.
         tempQue.Clear();//断开时要清空临时消息队列

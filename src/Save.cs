@@ -224,9 +224,7 @@ public class EquipSave
 	}
 	public EquipAddition GetAddition()
 	{
-		EquipAddition addition = GameManager.GetInstance ().GetEquipAddition (GetInfo (), step);
-
-		return addition;
+		return GameManager.GetInstance ().GetEquipAddition (GetInfo (), step);
 	}
 	//得到LitJson字符串
 	public string GetJson()
@@ -982,7 +980,7 @@ public class Attribute
 
     public float GetHpPercent()
     {
-        return (float)hp / (float)maxhp;
+        return (float)hp / maxhp;
     }
     public float GetFinalAtt()
     {

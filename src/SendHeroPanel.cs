@@ -186,7 +186,7 @@ public class SendHeroPanel : GPanelBase
         if (this.gcom == null || this.transform == null)
         {
             UIPackage.AddPackage("ui/send");
-            FairyGUI.GComponent view = (FairyGUI.GComponent)FairyGUI.UIPackage.CreateObject("send", "SendHeroPanel").asCom;
+            FairyGUI.GComponent view = FairyGUI.UIPackage.CreateObject("send", "SendHeroPanel").asCom;
             GRoot.inst.AddChild(view);
             Init(view);
 

@@ -173,7 +173,7 @@ public class SendPanel : GPanelBase
 					FairyGUI.GGraph graph = child.asCom.GetChild("hero").asGraph;
 					GameObject tmp = GameObject.Instantiate(Resources.Load("hylm/hero0" + herolist[herocount].id)) as GameObject;
 
-					SkeletonAnimation spine = (SkeletonAnimation)tmp.transform.Find("skeleton").GetComponent<SkeletonAnimation>();
+					SkeletonAnimation spine = tmp.transform.Find("skeleton").GetComponent<SkeletonAnimation>();
 					spine.transform.localScale = new Vector3(100, 100, 100);
 					spine.state.SetAnimation(0, "idle", true);
 					FairyGUI.GoWrapper tmpw = new FairyGUI.GoWrapper(spine.gameObject);

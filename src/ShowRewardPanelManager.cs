@@ -82,8 +82,7 @@ public class RewardItem : GPanelBase
             if (this.reward.type == RewardType.Equip)
             {
                 EquipInfo equipInfo = GameManager.GetInstance().localdata.GetEquipInfo(this.reward.id);
-                Quality quality1 = equipInfo.quality;
-                switch (quality1)
+                switch (equipInfo.quality)
                 {
                     case Quality.S:
                         {
@@ -175,8 +174,7 @@ public class RewardItem : GPanelBase
                     return;
                 }
                 EquipInfo item = equipInfoListByTypeAndQuality[0];
-                Quality quality2 = item.quality;
-                switch (quality2)
+                switch (item.quality)
                 {
                     case Quality.S:
                         {
@@ -209,8 +207,7 @@ public class RewardItem : GPanelBase
             // For a plain EquipPiece, reward.id is an equipment id, as for Equip.
             EquipInfo equipInfo1 = GameManager.GetInstance().localdata.GetEquipInfo(this.reward.id);
             base.SetControllerState("c2", 1, "c2");
-            Quality quality3 = equipInfo1.quality;
-            switch (quality3)
+            switch (equipInfo1.quality)
             {
                 case Quality.S:
                     {
@@ -533,8 +530,7 @@ public class ShowAllRewardManager : GPanelBase
         // skipped by calling doNextShow directly, which nests one call per skipped item.
         if (this.OnlyShowGetFull)
         {
-            RewardType type = item.rewarddata.type;
-            switch (type) {
+            switch (item.rewarddata.type) {
                 case RewardType.Hero:
                 case RewardType.Equip:
                     {

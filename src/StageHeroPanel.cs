@@ -100,7 +100,6 @@ public class StageHeroPanel : GPanelBase
         attTextNow.text = upAttr.att.ToString();
         defTextNow.text = upAttr.def.ToString();
         moveTextNow.text = upAttr.speed.ToString();
-        string c = lifeTextNow.text;
         // Give all four new-value fields the width of the widest one so they line up. After the
         // ascending sort fs[3] is the maximum: widths 40, 52, 36, 48 all become 52.
         List<float> fs = new List<float>();

@@ -118,7 +118,7 @@ public class StrongPanel : GPanelBase
 		moveText.text = "速度：" + heroAttribute.speed.ToString();
 		// Applies a 1.2 markup to the training price, truncated to int and capped at 240. For
 		// example, a base of 150 gives 180, and a base of 250 gives 300, which is capped to 240.
-		price = (int)((float)GameManager.GetInstance().localdata.GetTrainPrice(herosave.lv, toLevel) * 1.2f);
+		price = (int)(GameManager.GetInstance().localdata.GetTrainPrice(herosave.lv, toLevel) * 1.2f);
 		if (price > 240)
 		{
 			price = 240;
@@ -147,10 +147,10 @@ public class StrongPanel : GPanelBase
 		base.Show(b);
 		if (b)
 		{
-			UIControlG.GetInstance().addUI(((Component)transform).gameObject);
+			UIControlG.GetInstance().addUI(transform.gameObject);
 			return;
 		}
-		UIControlG.GetInstance().closeUI(((Component)transform).gameObject);
+		UIControlG.GetInstance().closeUI(transform.gameObject);
 		Dispose();
 	}
 }

@@ -211,7 +211,7 @@ public class TrainDetailPanel : GPanelBase
         trainsave = save;
         herosave = GameManager.GetInstance().savedata.GetHeroSave(trainsave.heroid);
         trainneedtime = GameManager.GetInstance().localdata.GetHeroUpdateTime(herosave.lv, trainsave.targetlv);
-        targettraintime = DateTime.Parse(trainsave.traintime).AddMinutes((double)trainneedtime);
+        targettraintime = DateTime.Parse(trainsave.traintime).AddMinutes(trainneedtime);
         monsterinfo = GameManager.GetInstance().localdata.GetMonsterInfo(trainsave.monsterid);
         // Show must run before the scene is built, because it creates gcom on first open.
         Show(true);
@@ -248,8 +248,6 @@ public class TrainDetailPanel : GPanelBase
         GoWrapper monsterwrapper = new GoWrapper(monsterAnimation.gameObject);
         gcom.GetChild("monstericon").asGraph.SetNativeObject(monsterwrapper);
         GameObject.Destroy(monsterobj);
-
-        HeroInfo herominfo = GameManager.GetInstance().localdata.GetHeroInfo(save.heroid);
 
         gcom.GetChild("monsterLv").text = "Lv " + trainsave.targetlv;
         if (gcom.GetChild("n32") != null)

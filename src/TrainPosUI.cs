@@ -119,7 +119,7 @@ public class TrainPosUI : GPanelBase
                 isunlock.GetController("c2").SetSelectedIndex(1);
                 herosave = GameManager.GetInstance().savedata.GetHeroSave(trainsave.heroid);
                 trainneedtime = GameManager.GetInstance().localdata.GetHeroUpdateTime(herosave.lv, trainsave.targetlv);
-                targettraintime = DateTime.Parse(trainsave.traintime).AddMinutes((double)trainneedtime);
+                targettraintime = DateTime.Parse(trainsave.traintime).AddMinutes(trainneedtime);
                 isunlock.asCom.GetChild("icon").asLoader.url = "ui://Lib/" + GameManager.GetInstance().localdata.GetHeroInfo(trainsave.heroid).icon;
 
             }

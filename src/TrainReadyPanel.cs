@@ -296,7 +296,6 @@ public class TrainReadyPanel : GPanelBase
                 addwaydelta = way - addway;
             }
 
-            ScrollPane pane = itemlistObj.asCom.scrollPane;
             addway += addwaydelta;
             for (int i = 0; i < itemlistObj.numItems; i++)
             {

@@ -87,8 +87,7 @@ public class UIControlG : PanelBase
             // FairyGUI camera. Depth is dropped, and zero is returned when no stage camera exists.
             Vector3 screenposition = Camera.main.WorldToScreenPoint(worldGo);
             Vector3 ret = StageCamera.main.ScreenToWorldPoint(screenposition);
-            Vector3 dd = new Vector3(ret.x, ret.y, 0);
-            return dd;
+            return new Vector3(ret.x, ret.y, 0);
         }
         else
         {

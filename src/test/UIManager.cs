@@ -20,7 +20,7 @@ namespace test
             UIPackage.AddPackage("ui/main");
             StartMenu.GetInstance().Show(true);
             GComponent u = UIPackage.CreateObject("main", "choose").asCom;
-            GObject obj = (GObject)GRoot.inst.AddChild(u);
+            GObject obj = GRoot.inst.AddChild(u);
             // A high sorting order keeps the "choose" layer drawn above the other root children.
             obj.sortingOrder = 500;
             obj.name = "choose";

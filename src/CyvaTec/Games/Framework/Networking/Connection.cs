@@ -130,7 +130,7 @@ namespace CyvaTec.Games.Framework.Networking
         public void Connect(Action<IAsyncResult> connectover)
         {
             IPAddress ip = IPAddress.Parse(this.endpoint.Address);
-            IPEndPoint endPoint = new IPEndPoint(ip, (int)this.endpoint.Port);
+            IPEndPoint endPoint = new IPEndPoint(ip, this.endpoint.Port);
             Socket tc = new Socket(ip.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
             try
             {
