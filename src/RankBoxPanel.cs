@@ -139,15 +139,12 @@ public class RankBoxPanel : GPanelBase
         {
             return;
         }
-        if (process.Count > 0)
-        {
-            rewardProcess = process;
-            Show(true);
-            gcom.GetChild("title").text = "[color=#F0E0B6,#F0B63A]" +
-                                          GameManager.GetInstance().localdata
-                                              .GetRankInfo(GameManager.GetInstance().savedata.account.highestRank)
-                                              .name + "段位奖励[/color]";
-        }
+        rewardProcess = process;
+        Show(true);
+        gcom.GetChild("title").text = "[color=#F0E0B6,#F0B63A]" +
+                                      GameManager.GetInstance().localdata
+                                          .GetRankInfo(GameManager.GetInstance().savedata.account.highestRank)
+                                          .name + "段位奖励[/color]";
         // Skin by highest rank: up to 6 uses "1", 7–12 uses "2", above 12 uses "3".
         if(GameManager.GetInstance().savedata.account.highestRank <= 6)
         {
