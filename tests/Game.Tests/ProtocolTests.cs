@@ -113,12 +113,18 @@ public class ProtocolTests
             Assert.Equal(427309976, sent.Method);
             Assert.Equal(argument, sent.Argument);
 
-            // Receiving: two frames in one write, then a large one split inside its prefix.
+            // Receiving: a one-off reply, then an empty frame and two more in the same write, then a large one
+            // split inside its prefix; only the reply goes to the one-off handler.
             List<Message> received = new List<Message>();
-            CountdownEvent done = new CountdownEvent(3);
+            List<byte[]> replies = new List<byte[]>();
+            CountdownEvent done = new CountdownEvent(4);
             connection.MessageReceived = m => { lock (received) received.Add(m); done.Signal(); };
+            connection.RequestOnce(new Message { Method = 5 }, b => { lock (replies) replies.Add(b); });
+            Assert.Equal(5, ProtoSerializer.Deserialize<Message>(ReadExactly(server, BitConverter.ToInt32(ReadExactly(server, 4), 0))).Method);
             connection.Start();
             List<byte> bytes = new List<byte>();
+            bytes.AddRange(Frame(new Message { Method = 6 }));
+            bytes.AddRange(BitConverter.GetBytes(0));
             bytes.AddRange(Frame(new Message { Method = 397383181 }));
             bytes.AddRange(Frame(new Message { Method = -1852180846, Argument = new byte[] { 1, 2 } }));
             server.Send(bytes.ToArray());
@@ -128,9 +134,11 @@ public class ProtocolTests
             server.Send(big, 2, big.Length - 2, SocketFlags.None);
 
             Assert.True(done.Wait(5000));
-            Assert.Equal(new[] { 397383181, -1852180846, 50532319 }, received.ConvertAll(m => m.Method));
-            Assert.Equal(new byte[] { 1, 2 }, received[1].Argument);
-            Assert.Equal(5000, received[2].Argument.Length);
+            Assert.Equal(6, ProtoSerializer.Deserialize<Message>(Assert.Single(replies)).Method);
+            Assert.Equal(new[] { 0, 397383181, -1852180846, 50532319 }, received.ConvertAll(m => m.Method));
+            Assert.False(received[0].HasMethod);
+            Assert.Equal(new byte[] { 1, 2 }, received[2].Argument);
+            Assert.Equal(5000, received[3].Argument.Length);
         }
         finally
         {

@@ -221,8 +221,8 @@ namespace CyvaTec.Games.Framework.Networking
                             }
                         }
 
-                        // Read the data.
-                        if (!dataToken.IsMessageReady)
+                        // Read the data. A zero-length message is ready as soon as its prefix is.
+                        if (dataToken.IsPrefixReady)
                         {
                             int bytesToRead = Math.Min(dataToken.messageLength - dataToken.messageBytesDone, count);
                             int needed = dataToken.messageBytesDone + bytesToRead;
@@ -242,22 +242,22 @@ namespace CyvaTec.Games.Framework.Networking
                             dataToken.messageBytesDone = dataToken.messageBytesDone + bytesToRead;
                             if (dataToken.IsMessageReady)
                             {
-                                // While a one-off handler is set, it gets the raw bytes and
-                                // MessageReceived is skipped.
+                                // A one-off handler gets the raw bytes of the next message
+                                // alone, and MessageReceived is skipped for it.
                                 if (receiveAct != null)
                                 {
                                     receiveAct(dataToken.byteArrayForMessage);
+                                    receiveAct = null;
                                 }
                                 else
                                 {
                                 Message m = ProtoSerializer.Deserialize<Message>(dataToken.byteArrayForMessage);
 
                                 NotifyMessageReceivedEvent(m);
-
-                                    // The reset makes the next byte be read as a new length
-                                    // prefix.
-                                    dataToken.Reset();
                                 }
+                                // The reset makes the next byte be read as a new length
+                                // prefix.
+                                dataToken.Reset();
                             }
                         }
                     }
@@ -287,7 +287,7 @@ namespace CyvaTec.Games.Framework.Networking
         {
             byte[] bytes = ProtoSerializer.Serialize(request);
             this.SendBytes(bytes, 0, bytes.Length);
-            // Nothing here clears the handler, so later complete frames also go to it.
+            // The handler is cleared once it has the reply, so later frames go to MessageReceived.
             receiveAct = action;
         }
 
